@@ -1142,7 +1142,8 @@ internal partial class Module1
 
     /// <summary>
     /// Counts above the maximum go to bwh before the shift, which would otherwise wrap. Zero bytes
-    /// yields null, blocks of 4096 bytes or more come from cbg, and smaller blocks come from new.
+    /// yields null, blocks of 4096 bytes or more come from AllocateAligned, and smaller blocks come
+    /// from new.
     /// </summary>
     internal static unsafe int* czu(std.my* c, uint _Count)
     {
@@ -1158,7 +1159,7 @@ internal partial class Module1
         }
         else if (byteCount >= 4096u)
         {
-            block = cbg(byteCount);
+            block = AllocateAligned(byteCount);
         }
         else
         {

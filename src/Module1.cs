@@ -355,7 +355,7 @@ internal partial class Module1 {
         if (*(byte*)((nint)self + 236) != 1) {
             *(sbyte*)((nint)self + 236) = 1;
             daf((CRTEndPointDetection*)((nint)self + 248), true);
-            *(int*)((nint)self + 196) = -3;
+            *(int*)((nint)self + 1780) = -3;
         }
         return true;
     }
@@ -404,7 +404,7 @@ internal partial class Module1 {
         // Zero or negative means no usable peak, so there is nothing to scale against. The peaks
         // buffer must still be released on this early path.
         if (referencePeak <= 0) {
-            dwo((void*)peaks);
+            FreeMemory((void*)peaks);
             return;
         }
         // Example: referencePeak 6553 gives a gain of about 2.0, so a sample of 20000 becomes
@@ -427,10 +427,10 @@ internal partial class Module1 {
                 index = index + 1;
             } while (index < nNumOfSamples);
         }
-        dwo((void*)peaks);
+        FreeMemory((void*)peaks);
     }
     /// <summary>
-    /// The result is whatever ends up in `third`. An empty array returns -32768, which
+    /// The result is the third-highest value. Fewer than three values return -32768, which
     /// NormalizeVolume treats as "do not scale".
     /// </summary>
     internal static unsafe int GetReferencePeak(ETRecorder* self, int* arr, int nSize) {
@@ -444,6 +444,7 @@ internal partial class Module1 {
                 value = (short)System.Math.Abs(*(int*)(index * 4 + (nint)arr));
                 if (value > highest) {
                     third = second;
+                    second = highest;
                     highest = value;
                 } else if (value > second) {
                     third = second;

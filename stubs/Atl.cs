@@ -1,0 +1,66 @@
+// Stand-in for ATL's CString (CStringT and CSimpleStringT): a pointer to NUL-terminated wide
+// characters, with the length kept in the 4 bytes before them.
+using System.Runtime.InteropServices;
+
+namespace ATL
+{
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct cu
+    {
+    }
+
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct ft
+    {
+    }
+}
+
+internal partial class Module1
+{
+    internal static unsafe void InitCString(ATL.cu* c, string value)
+    {
+        int* block = (int*)@new((uint)(4 + (value.Length + 1) * 2));
+        *block = value.Length;
+        char* chars = (char*)(block + 1);
+        for (int index = 0; index < value.Length; index++)
+        {
+            chars[index] = value[index];
+        }
+        chars[value.Length] = '\0';
+        *(char**)c = chars;
+    }
+
+    internal static unsafe char* dve(ATL.ft* c)
+    {
+        return *(char**)c;
+    }
+
+    internal static unsafe int dwm(ATL.ft* c)
+    {
+        return *(int*)(*(nint*)c - 4);
+    }
+
+    internal static unsafe char dza(ATL.ft* c, int iChar)
+    {
+        return (*(char**)c)[iChar];
+    }
+
+    /// <summary>
+    /// Deletes nCount characters at iIndex, moving the rest and the terminator down; returns the new
+    /// length.
+    /// </summary>
+    internal static unsafe int dyz(ATL.cu* c, int iIndex, int nCount)
+    {
+        char* chars = *(char**)c;
+        int length = *(int*)((nint)chars - 4) - nCount;
+        memmove(chars + iIndex, chars + iIndex + nCount, (uint)(length - iIndex + 1) * 2u);
+        *(int*)((nint)chars - 4) = length;
+        return length;
+    }
+
+    internal static unsafe void dwn(ATL.cu* c)
+    {
+        delete((void*)(*(nint*)c - 4));
+        *(nint*)c = 0;
+    }
+}
