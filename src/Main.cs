@@ -16,10 +16,15 @@ internal partial class Module1
         PCMReader* reader = stackalloc PCMReader[1];
         try
         {
-            if (args.Length != 1 || !InitPcmReader(reader, args[0]))
+            if (args.Length != 1)
             {
-                Console.Error.WriteLine("usage: start.sh RECORDING.wav, a 16-bit mono PCM WAV file");
+                Console.Error.WriteLine("usage: start.sh RECORDING.wav");
                 return 2;
+            }
+            if (!InitPcmReader(reader, args[0]))
+            {
+                Console.Error.WriteLine("{0}: not a 16-bit mono PCM WAV file", args[0]);
+                return 1;
             }
         }
         catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
