@@ -189,9 +189,7 @@ internal partial class Module1
         *(int*)((nint)c + 224) = 0;
         *(int*)((nint)c + 228) = 0;
         *(sbyte*)((nint)c + 236) = 0;
-        *(sbyte*)((nint)c + 248) = 0;
         *(int*)((nint)c + 1780) = 0;
-        *(double*)((nint)c + 1784) = 0d;
         return c;
     }
 
@@ -211,7 +209,6 @@ internal partial class Module1
         }
         *(int*)((nint)c + 1392) = 0;
         *(int*)((nint)c + 1396) = 0;
-        *(int*)((nint)c + 1400) = 0;
         return c;
     }
 

@@ -64,7 +64,7 @@ internal struct CGuardedBufferVectorIterator
 {
 }
 
-[StructLayout(LayoutKind.Sequential, Size = 1404)]
+[StructLayout(LayoutKind.Sequential, Size = 1400)]
 internal struct PreAmplifier
 {
 }

@@ -1,6 +1,6 @@
 // Stand-in for MFC: the base-class members and types that the program's classes reach, with
-// plain behaviour: FromHandle maps, the active view, the document's modified flag, CSingleLock
-// and the exceptions as the framework's own.
+// plain behaviour: FromHandle maps, the active view, the document's modified flag, CSingleLock,
+// and its exceptions thrown as .NET's OutOfMemoryException and COMException.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

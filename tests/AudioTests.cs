@@ -57,7 +57,7 @@ public unsafe class AudioTests
     [Fact]
     public void PreAmplifierHistogramPercentilesGainAmplificationAndDecay()
     {
-        PreAmplifier* amplifier = InitPreAmplifier((PreAmplifier*)calloc(1u, 1404u), 3d, 1000, 20000);
+        PreAmplifier* amplifier = InitPreAmplifier((PreAmplifier*)calloc(1u, 1400u), 3d, 1000, 20000);
         short* samples = stackalloc short[1000];
         for (int index = 0; index < 1000; index++)
         {
@@ -88,7 +88,7 @@ public unsafe class AudioTests
     [Fact]
     public void LevelSlotsMapThreeRangesBothWays()
     {
-        PreAmplifier* amplifier = (PreAmplifier*)calloc(1u, 1404u);
+        PreAmplifier* amplifier = (PreAmplifier*)calloc(1u, 1400u);
         Assert.Equal(new[] { 0, 1, 100, 111, 126, 200, 211, 233 }, new[] { 0d, 1d, 1000d, 1001d, 2550d, 10000d, 10001d, 32768d }.Select(value => cze(amplifier, value)));
         Assert.Equal(new[] { 0, 5, 995, 1050, 2550, 9950, 10500, 32500, 32700 }, new[] { 0, 1, 100, 111, 126, 200, 211, 233, 234 }.Select(slot => czf(amplifier, slot)));
     }
@@ -96,7 +96,7 @@ public unsafe class AudioTests
     [Fact]
     public void EmptyHistogramKeepsTheGain()
     {
-        PreAmplifier* amplifier = InitPreAmplifier((PreAmplifier*)calloc(1u, 1404u), 8d, 1000, 20000);
+        PreAmplifier* amplifier = InitPreAmplifier((PreAmplifier*)calloc(1u, 1400u), 8d, 1000, 20000);
         Assert.Equal(-1, czd(amplifier, 15d));
         Assert.Equal(1d, cza(amplifier));
         short* quiet = stackalloc short[3];
@@ -149,6 +149,6 @@ public unsafe class AudioTests
     public void MicrophoneVolumeSteps()
     {
         MicrophoneController* controller = InitMicrophoneController((MicrophoneController*)calloc(1u, 4u));
-        Assert.Equal(new[] { 52, 100, 30, 30 }, new[] { AdjustVolume(controller, 50, true), AdjustVolume(controller, 99, true), AdjustVolume(controller, 31, false), AdjustVolume(controller, 10, false) });
+        Assert.Equal(new[] { 52, 100, 49, 30 }, new[] { AdjustVolume(controller, 50, true), AdjustVolume(controller, 99, true), AdjustVolume(controller, 50, false), AdjustVolume(controller, 10, false) });
     }
 }

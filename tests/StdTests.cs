@@ -133,7 +133,7 @@ public unsafe class StdTests
     }
 
     [Fact]
-    public void FileNamesCheckCodesAndScoreText()
+    public void FileNamesAndCheckCodes()
     {
         char[] name = "a/b:c.d#e%f\0".ToCharArray();
         fixed (char* chars = name)
@@ -144,7 +144,11 @@ public unsafe class StdTests
         Assert.Equal("a-b-c_d-e-f", new string(name, 0, 11));
         Assert.Equal(844438, crl(null, 100));
         Assert.Equal(new[] { 2020, 2029 }, new[] { ComputeCheck(null, 0), ComputeCheck(null, 1) });
+    }
 
+    [Fact]
+    public void ScoreTextLosesOneTrailingSpace()
+    {
         ATL.cu* score = (ATL.cu*)calloc(1u, 4u);
         foreach (string[] pair in new[] { new[] { "ok  ", "ok " }, new[] { "ok", "ok" }, new[] { "", "" } })
         {
