@@ -3,5 +3,5 @@
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 "$here/tools/mono32.sh"
-dotnet build "$here/Program.csproj" -c Release -nologo -v q -clp:NoSummary >&2
+build=$(dotnet build "$here/Program.csproj" -c Release -nologo -v q) || { echo "$build" >&2; exit 1; }
 exec "$here/tools/mono32.sh" "$here/bin/Release/net48/Program.exe" "$@"
