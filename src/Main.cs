@@ -73,6 +73,18 @@ internal partial class Module1
 
         short* samples = *(short**)((nint)reader + 4);
         int count = cyu(reader);
+        // The peak level and contrast belong to the recording as read, before any gain.
+        int[] blockPeaks = new int[count / 220];
+        int peak = 0;
+        for (int index = 0; index < count; index++)
+        {
+            int magnitude = Math.Abs((int)samples[index]);
+            peak = Math.Max(peak, magnitude);
+            if (index / 220 < blockPeaks.Length)
+            {
+                blockPeaks[index / 220] = Math.Max(blockPeaks[index / 220], magnitude);
+            }
+        }
         PreAmplifier* amplifier = stackalloc PreAmplifier[1];
         InitPreAmplifier(amplifier, double.Parse(ConfigurationManager.AppSettings["PreAmpMaxGain"], CultureInfo.InvariantCulture), int.Parse(ConfigurationManager.AppSettings["PreAmpLowTarget"]), int.Parse(ConfigurationManager.AppSettings["PreAmpHighTarget"]));
         AddToHistogram(amplifier, samples, count);
@@ -86,17 +98,6 @@ internal partial class Module1
         *(int*)((nint)recorder + 228) = count;
         RequestStop(recorder);
         NormalizeRecording(recorder);
-        int[] blockPeaks = new int[count / 220];
-        int peak = 0;
-        for (int index = 0; index < count; index++)
-        {
-            int magnitude = Math.Abs((int)samples[index]);
-            peak = Math.Max(peak, magnitude);
-            if (index / 220 < blockPeaks.Length)
-            {
-                blockPeaks[index / 220] = Math.Max(blockPeaks[index / 220], magnitude);
-            }
-        }
         float contrast;
         fixed (int* first = blockPeaks)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 using static Module1;
@@ -150,5 +151,23 @@ public unsafe class AudioTests
     {
         MicrophoneController* controller = InitMicrophoneController((MicrophoneController*)calloc(1u, 4u));
         Assert.Equal(new[] { 52, 100, 49, 30 }, new[] { AdjustVolume(controller, 50, true), AdjustVolume(controller, 99, true), AdjustVolume(controller, 50, false), AdjustVolume(controller, 10, false) });
+    }
+
+    [Fact]
+    public void StartPrintsThePeakLevelOfTheRecordingAsRead()
+    {
+        string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        short* samples = stackalloc short[4 * 220];
+        samples[0] = 1000;
+        samples[220] = 2000;
+        samples[440] = 3000;
+        samples[660] = 16384;
+        WriteWaveFile(Path.Combine(folder, "start.wav"), samples, 4 * 220, 22050);
+        StringWriter output = new StringWriter();
+        Console.SetIn(new StringReader(""));
+        Console.SetOut(output);
+        Main(new[] { Path.Combine(folder, "start.wav") });
+        Directory.Delete(folder, true);
+        Assert.Contains("peak level 0.699,", output.ToString());
     }
 }
