@@ -434,14 +434,14 @@ internal partial class Module1 {
     /// NormalizeVolume treats as "do not scale".
     /// </summary>
     internal static unsafe int GetReferencePeak(ETRecorder* self, int* arr, int nSize) {
-        short value;
+        int value;
         int highest = -32768;
         int second = -32768;
         int third = -32768;
         int index = 0;
         if (0 < nSize) {
             do {
-                value = (short)System.Math.Abs(*(int*)(index * 4 + (nint)arr));
+                value = System.Math.Abs(*(int*)(index * 4 + (nint)arr));
                 if (value > highest) {
                     third = second;
                     second = highest;

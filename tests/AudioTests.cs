@@ -39,6 +39,13 @@ public unsafe class AudioTests
         Assert.Equal((short)(-1000 * (double)gain), samples[880]);
         Assert.Equal(1d, PeakToLevel(recorder, 32767), 5);
         Assert.Equal(double.NegativeInfinity, PeakToLevel(recorder, 0));
+
+        // A block clipped at -32768 has the peak 32768 and counts as the loudest.
+        short* clipped = stackalloc short[4 * 220];
+        clipped[0] = clipped[220] = clipped[440] = -32768;
+        clipped[660] = 1000;
+        NormalizeRecording(NewRecorder(clipped, 4 * 220));
+        Assert.Equal((short)(1000 * (double)(float)(13106.7998046875 / 32768f)), clipped[660]);
     }
 
     [Fact]
