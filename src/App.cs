@@ -74,12 +74,12 @@ internal partial class Module1
     /// The waveOut device handle at offset 0 is open only while the player plays.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bvz(CAudioPlayer* c)
+    internal static unsafe bool IsPlaying(CAudioPlayer* c)
     {
         return *(int*)c != 0;
     }
 
-    internal static unsafe void dur(CWaveOut* c)
+    internal static unsafe void Close(CWaveOut* c)
     {
         int device = *(int*)c;
         if (device != 0)
@@ -90,12 +90,12 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void duz(CWaveOut* c)
+    internal static unsafe void Destroy(CWaveOut* c)
     {
-        dur(c);
+        Close(c);
     }
 
-    internal static unsafe void daf(CRTEndPointDetection* c, [MarshalAs(UnmanagedType.U1)] bool bStop)
+    internal static unsafe void SetStop(CRTEndPointDetection* c, [MarshalAs(UnmanagedType.U1)] bool bStop)
     {
         *(sbyte*)c = bStop ? (sbyte)1 : (sbyte)0;
     }
@@ -105,7 +105,7 @@ internal partial class Module1
     /// buffer that exists when the position lies within it, the end included.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool egq(CGuardedBufferVectorIterator* c)
+    internal static unsafe bool IsValid(CGuardedBufferVectorIterator* c)
     {
         uint first = *(uint*)c;
         uint position = *(uint*)((nint)c + 8);
@@ -116,7 +116,7 @@ internal partial class Module1
     /// Receives on the queue at offset 0 until it is closed. No request handler is part of the
     /// server, so each request is answered with 404.
     /// </summary>
-    internal static unsafe void cym(MyETHttpServer* c)
+    internal static unsafe void ReceiveLoop(MyETHttpServer* c)
     {
         byte* request = stackalloc byte[4096];
         byte* response = stackalloc byte[288];
@@ -129,7 +129,7 @@ internal partial class Module1
         }
     }
 
-    internal static void cyd(int hThread)
+    internal static void WaitAndCloseThread(int hThread)
     {
         WaitForSingleObject(hThread, uint.MaxValue);
         CloseHandle(hThread);

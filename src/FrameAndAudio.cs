@@ -361,9 +361,9 @@ internal partial class Module1
         return *(int*)((nint)c + 2968);
     }
 
-    internal static unsafe void cqz(CAudioPlayer* c)
+    internal static unsafe void Destroy(CAudioPlayer* c)
     {
-        duz((CWaveOut*)c);
+        Destroy((CWaveOut*)c);
     }
 
     internal static unsafe void cra(CFileManager* c)
@@ -376,7 +376,7 @@ internal partial class Module1
     /// '%', become '-', and every '.' becomes '_'. A null pointer is ignored; any other string must
     /// be writable and NUL-terminated.
     /// </summary>
-    internal static unsafe void cre(COwvPool* c, char* szString)
+    internal static unsafe void SanitizeFileName(COwvPool* c, char* szString)
     {
         if (szString == null)
         {
@@ -411,7 +411,7 @@ internal partial class Module1
     /// leaves int range for x above 238609294 and wraps unless checked arithmetic is on. Negative x
     /// gives negative remainders.
     /// </summary>
-    internal static unsafe int crl(COwvPool* c, int x)
+    internal static unsafe int ComputeCheck(COwvPool* c, int x)
     {
         int small = x % 51;
         int large = x % 325;
@@ -419,9 +419,9 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool crr(COwvPool* c)
+    internal static unsafe bool IsPlaying(COwvPool* c)
     {
-        return bvz((CAudioPlayer*)((nint)c + 48));
+        return IsPlaying((CAudioPlayer*)((nint)c + 48));
     }
 
     internal static unsafe void csf(CException* c)
@@ -844,15 +844,16 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// A null parameter returns 1 without calling cym. Otherwise 0 is returned once cym returns.
+    /// A null parameter returns 1 without calling ReceiveLoop. Otherwise 0 is returned once
+    /// ReceiveLoop returns.
     /// </summary>
-    internal static unsafe uint cyj(void* pParam)
+    internal static unsafe uint ServerThreadProc(void* pParam)
     {
         if (pParam == null)
         {
             return 1u;
         }
-        cym((MyETHttpServer*)pParam);
+        ReceiveLoop((MyETHttpServer*)pParam);
         return 0u;
     }
 
@@ -860,7 +861,7 @@ internal partial class Module1
     /// The URL is removed while the queue handle at offset 0 is still open. A zero handle is not
     /// closed.
     /// </summary>
-    internal static unsafe void cyl(MyETHttpServer* c)
+    internal static unsafe void Close(MyETHttpServer* c)
     {
         HttpRemoveUrl(*(int*)c, dve((ATL.ft*)((nint)c + 12)));
         int requestQueue = *(int*)c;
@@ -872,15 +873,15 @@ internal partial class Module1
         HttpTerminate(1u, 0);
     }
 
-    internal static unsafe void cyq(MyETHttpServer* c)
+    internal static unsafe void WaitForThread(MyETHttpServer* c)
     {
-        cyd(*(int*)((nint)c + 20));
+        WaitAndCloseThread(*(int*)((nint)c + 20));
     }
 
     /// <summary>
     /// Either buffer may be zero, and a zero buffer is skipped.
     /// </summary>
-    internal static unsafe void cys(PCMReader* c)
+    internal static unsafe void FreeBuffers(PCMReader* c)
     {
         uint dataBuffer = *(uint*)((nint)c + 4);
         if (dataBuffer != 0u)
@@ -900,7 +901,7 @@ internal partial class Module1
         return true;
     }
 
-    internal static unsafe int cyu(PCMReader* c)
+    internal static unsafe int GetSampleCount(PCMReader* c)
     {
         return *(int*)((nint)c + 68);
     }
@@ -910,7 +911,7 @@ internal partial class Module1
     /// sign never flips. Nothing is written when srcLen is not positive or when dstLen is shorter
     /// than srcLen.
     /// </summary>
-    internal static unsafe void cyy(PreAmplifier* c, short* srcData, int srcLen, short* dstData, int dstLen)
+    internal static unsafe void Amplify(PreAmplifier* c, short* srcData, int srcLen, short* dstData, int dstLen)
     {
         if (dstLen < srcLen || srcLen <= 0)
         {
@@ -939,13 +940,13 @@ internal partial class Module1
     /// With an empty histogram the stored gain comes back unchanged. Otherwise the result is the
     /// smaller of the two ratios below, capped by the limit at offset 0.
     /// </summary>
-    internal static unsafe double cza(PreAmplifier* c)
+    internal static unsafe double ComputeGain(PreAmplifier* c)
     {
         double gain = *(double*)((nint)c + 56);
         if (*(int*)((nint)c + 64) > 0)
         {
-            double lowLevel = czd(c, 15d);
-            short highLevel = czd(c, 95d);
+            double lowLevel = GetPercentileLevel(c, 15d);
+            short highLevel = GetPercentileLevel(c, 95d);
             // This is the target at offset 20 over the 95th-percentile level. For example, a
             // target of 20000 over a level of 4950 gives about 4.04.
             double highRatio = (double)(*(int*)((nint)c + 20)) / (double)highLevel;
@@ -957,14 +958,14 @@ internal partial class Module1
         return gain;
     }
 
-    internal static unsafe short czb(PreAmplifier* c)
+    internal static unsafe short GetLowLevel(PreAmplifier* c)
     {
-        return czd(c, 15d);
+        return GetPercentileLevel(c, 15d);
     }
 
-    internal static unsafe short czc(PreAmplifier* c)
+    internal static unsafe short GetHighLevel(PreAmplifier* c)
     {
-        return czd(c, 95d);
+        return GetPercentileLevel(c, 95d);
     }
 
     /// <summary>
@@ -972,7 +973,7 @@ internal partial class Module1
     /// first slot whose running count reaches the percentile; 1000 samples at 15 give a target of
     /// 150.
     /// </summary>
-    internal static unsafe short czd(PreAmplifier* c, double percentile)
+    internal static unsafe short GetPercentileLevel(PreAmplifier* c, double percentile)
     {
         int sampleCount = *(int*)((nint)c + 64);
         if (sampleCount <= 0)
@@ -985,8 +986,8 @@ internal partial class Module1
         int* histogram = (int*)((nint)c + 68);
         int total = 0;
         int slot = 0;
-        // If the running count never reaches the target, slot ends at 327, which czf maps to
-        // 32700.
+        // If the running count never reaches the target, slot ends at 327, which GetSlotLevel maps
+        // to 32700.
         for (; slot < 327; slot++)
         {
             total += histogram[slot];
@@ -995,7 +996,7 @@ internal partial class Module1
                 break;
             }
         }
-        return (short)czf(c, slot);
+        return (short)GetSlotLevel(c, slot);
     }
 
     /// <summary>
@@ -1003,7 +1004,7 @@ internal partial class Module1
     /// up to 10000 (111–200), and 1000 wide above that (211–233 for 16-bit input). For example,
     /// 2550 gives ceil(25.5) + 100 = 126.
     /// </summary>
-    internal static unsafe int cze(PreAmplifier* c, double value)
+    internal static unsafe int GetSlot(PreAmplifier* c, double value)
     {
         int slot;
         if (value == 0d)
@@ -1026,11 +1027,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Inverse of cze, returning the midpoint of the slot's range. Slot 126 covers 2501–2600 and
+    /// Inverse of GetSlot, returning the midpoint of the slot's range. Slot 126 covers 2501–2600 and
     /// yields 2550, and slot 233 yields 32500. Slots at or below 0 give 0, and slots above 233 give
     /// 32700.
     /// </summary>
-    internal static unsafe int czf(PreAmplifier* c, int slotNum)
+    internal static unsafe int GetSlotLevel(PreAmplifier* c, int slotNum)
     {
         int level = 0;
         if (slotNum > 233)
@@ -1063,9 +1064,10 @@ internal partial class Module1
 
     /// <summary>
     /// Every slot is halved with integer division, so counts of 1 drop to 0. The slots are then
-    /// re-summed so that the count at offset 64 still equals the histogram total that czd walks.
+    /// re-summed so that the count at offset 64 still equals the histogram total that
+    /// GetPercentileLevel walks.
     /// </summary>
-    internal static unsafe void czh(PreAmplifier* c)
+    internal static unsafe void DecayHistogram(PreAmplifier* c)
     {
         int* histogram = (int*)((nint)c + 68);
         int total = 0;
@@ -1172,8 +1174,8 @@ internal partial class Module1
     /// Both iterators must pass, and the second is not checked when the first fails.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool czv(CRTEndPointDetection.CBufSegment* c)
+    internal static unsafe bool IsValid(CRTEndPointDetection.CBufSegment* c)
     {
-        return egq((CGuardedBufferVectorIterator*)((nint)c + 4)) && egq((CGuardedBufferVectorIterator*)((nint)c + 40));
+        return IsValid((CGuardedBufferVectorIterator*)((nint)c + 4)) && IsValid((CGuardedBufferVectorIterator*)((nint)c + 40));
     }
 }

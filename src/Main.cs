@@ -68,11 +68,11 @@ internal partial class Module1
         HttpCreateHttpHandle((int*)server, 0u);
         InitCString((ATL.cu*)((nint)server + 12), url);
         HttpAddUrl(*(int*)server, dve((ATL.ft*)((nint)server + 12)), null);
-        *(int*)((nint)server + 20) = CreateThread(null, 0u, &cyj, server, 0u, null);
+        *(int*)((nint)server + 20) = CreateThread(null, 0u, &ServerThreadProc, server, 0u, null);
         Console.WriteLine("server {0}", url);
 
         short* samples = *(short**)((nint)reader + 4);
-        int count = cyu(reader);
+        int count = GetSampleCount(reader);
         // The peak level and contrast belong to the recording as read, before any gain.
         int[] blockPeaks = new int[count / 220];
         int peak = 0;
@@ -88,9 +88,9 @@ internal partial class Module1
         PreAmplifier* amplifier = stackalloc PreAmplifier[1];
         InitPreAmplifier(amplifier, double.Parse(ConfigurationManager.AppSettings["PreAmpMaxGain"], CultureInfo.InvariantCulture), int.Parse(ConfigurationManager.AppSettings["PreAmpLowTarget"]), int.Parse(ConfigurationManager.AppSettings["PreAmpHighTarget"]));
         AddToHistogram(amplifier, samples, count);
-        *(double*)((nint)amplifier + 56) = cza(amplifier);
-        cyy(amplifier, samples, count, samples, count);
-        Console.WriteLine("pre-amplifier gain {0:F3}, 15th percentile level {1}, 95th percentile level {2}", *(double*)((nint)amplifier + 56), czb(amplifier), czc(amplifier));
+        *(double*)((nint)amplifier + 56) = ComputeGain(amplifier);
+        Amplify(amplifier, samples, count, samples, count);
+        Console.WriteLine("pre-amplifier gain {0:F3}, 15th percentile level {1}, 95th percentile level {2}", *(double*)((nint)amplifier + 56), GetLowLevel(amplifier), GetHighLevel(amplifier));
 
         ETRecorder* recorder = stackalloc ETRecorder[1];
         InitRecorder(recorder);
@@ -109,7 +109,7 @@ internal partial class Module1
         char[] name = (Path.GetFileName(args[0]) + "\0").ToCharArray();
         fixed (char* chars = name)
         {
-            cre(pool, chars);
+            SanitizeFileName(pool, chars);
         }
         string output = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(args[0])), new string(name, 0, name.Length - 1) + ".wav");
         WriteWaveFile(output, samples, count, *(int*)((nint)reader + 8));
@@ -120,10 +120,10 @@ internal partial class Module1
         // OnClosingMainFrame: the menu goes back on the main window before the frame closes.
         cuk(app, (CFrameImpl*)((nint)frame + 308));
         ctb(frame);
-        cyl(server);
-        cyq(server);
+        Close(server);
+        WaitForThread(server);
         AudioPlayerClose((CAudioPlayer*)((nint)pool + 48));
-        cys(reader);
+        FreeBuffers(reader);
         return cul(app);
     }
 
@@ -214,13 +214,13 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Counts each sample's magnitude in its cze slot.
+    /// Counts each sample's magnitude in its slot from GetSlot.
     /// </summary>
     internal static unsafe void AddToHistogram(PreAmplifier* c, short* samples, int count)
     {
         for (int index = 0; index < count; index++)
         {
-            *(int*)((nint)c + 68 + cze(c, Math.Abs((int)samples[index])) * 4) += 1;
+            *(int*)((nint)c + 68 + GetSlot(c, Math.Abs((int)samples[index])) * 4) += 1;
             *(int*)((nint)c + 64) += 1;
         }
     }

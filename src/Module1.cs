@@ -1,7 +1,7 @@
 internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool AudioPlayerClose(CAudioPlayer* self) {
-        dur((CWaveOut*)self);
+        Close((CWaveOut*)self);
         return true;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -354,7 +354,7 @@ internal partial class Module1 {
         // calls change nothing and still return true.
         if (*(byte*)((nint)self + 236) != 1) {
             *(sbyte*)((nint)self + 236) = 1;
-            daf((CRTEndPointDetection*)((nint)self + 248), true);
+            SetStop((CRTEndPointDetection*)((nint)self + 248), true);
             *(int*)((nint)self + 1780) = -3;
         }
         return true;

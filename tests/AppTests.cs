@@ -86,18 +86,18 @@ public unsafe class AppTests
         COwvPool* pool = stackalloc COwvPool[1];
         CAudioPlayer* player = (CAudioPlayer*)((nint)pool + 48);
         *(int*)player = 7;
-        Assert.True(crr(pool));
+        Assert.True(IsPlaying(pool));
         Assert.True(AudioPlayerClose(player));
-        Assert.False(crr(pool));
+        Assert.False(IsPlaying(pool));
         Assert.Equal(0, *(int*)player);
 
         PCMReader* reader = stackalloc PCMReader[1];
-        cys(reader);
+        FreeBuffers(reader);
         *(void**)((nint)reader + 4) = malloc(8u);
         *(void**)((nint)reader + 64) = malloc(8u);
         *(int*)((nint)reader + 68) = 4;
-        Assert.Equal(4, cyu(reader));
-        cys(reader);
+        Assert.Equal(4, GetSampleCount(reader));
+        FreeBuffers(reader);
     }
 
     [Fact]
@@ -108,12 +108,12 @@ public unsafe class AppTests
         HttpCreateHttpHandle((int*)server, 0u);
         InitCString((ATL.cu*)((nint)server + 12), url);
         HttpAddUrl(*(int*)server, dve((ATL.ft*)((nint)server + 12)), null);
-        *(int*)((nint)server + 20) = CreateThread(null, 0u, &cyj, server, 0u, null);
+        *(int*)((nint)server + 20) = CreateThread(null, 0u, &ServerThreadProc, server, 0u, null);
         WebException error = Assert.Throws<WebException>(() => WebRequest.Create(url + "page").GetResponse());
         Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)error.Response).StatusCode);
-        cyl(server);
-        cyq(server);
-        Assert.Equal(1u, cyj(null));
+        Close(server);
+        WaitForThread(server);
+        Assert.Equal(1u, ServerThreadProc(null));
     }
 
     [Fact]

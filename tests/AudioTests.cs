@@ -72,23 +72,23 @@ public unsafe class AudioTests
             samples[index] = (short)(index < 500 ? 100 : -5000);
         }
         AddToHistogram(amplifier, samples, 1000);
-        Assert.Equal(95, czb(amplifier));
-        Assert.Equal(4950, czc(amplifier));
-        Assert.Equal(3d, cza(amplifier));
+        Assert.Equal(95, GetLowLevel(amplifier));
+        Assert.Equal(4950, GetHighLevel(amplifier));
+        Assert.Equal(3d, ComputeGain(amplifier));
         *(int*)((nint)amplifier + 20) = 9900;
-        Assert.Equal(2d, cza(amplifier));
+        Assert.Equal(2d, ComputeGain(amplifier));
 
         *(double*)((nint)amplifier + 56) = 2.5d;
         short* input = stackalloc short[] { -1000, 0, 20000, -32768 };
         short* output = stackalloc short[4];
-        cyy(amplifier, input, 4, output, 4);
+        Amplify(amplifier, input, 4, output, 4);
         Assert.Equal(new short[] { -2500, 0, 32767, -32767 }, new[] { output[0], output[1], output[2], output[3] });
         output[0] = 9;
-        cyy(amplifier, input, 4, output, 3);
+        Amplify(amplifier, input, 4, output, 3);
         Assert.Equal(9, output[0]);
 
         *(int*)((nint)amplifier + 68 + 20 * 4) += 1;
-        czh(amplifier);
+        DecayHistogram(amplifier);
         Assert.Equal(500, *(int*)((nint)amplifier + 64));
         Assert.Equal(0, *(int*)((nint)amplifier + 68 + 20 * 4));
     }
@@ -97,19 +97,19 @@ public unsafe class AudioTests
     public void LevelSlotsMapThreeRangesBothWays()
     {
         PreAmplifier* amplifier = (PreAmplifier*)calloc(1u, 1400u);
-        Assert.Equal(new[] { 0, 1, 100, 111, 126, 200, 211, 233 }, new[] { 0d, 1d, 1000d, 1001d, 2550d, 10000d, 10001d, 32768d }.Select(value => cze(amplifier, value)));
-        Assert.Equal(new[] { 0, 5, 995, 1050, 2550, 9950, 10500, 32500, 32700 }, new[] { 0, 1, 100, 111, 126, 200, 211, 233, 234 }.Select(slot => czf(amplifier, slot)));
+        Assert.Equal(new[] { 0, 1, 100, 111, 126, 200, 211, 233 }, new[] { 0d, 1d, 1000d, 1001d, 2550d, 10000d, 10001d, 32768d }.Select(value => GetSlot(amplifier, value)));
+        Assert.Equal(new[] { 0, 5, 995, 1050, 2550, 9950, 10500, 32500, 32700 }, new[] { 0, 1, 100, 111, 126, 200, 211, 233, 234 }.Select(slot => GetSlotLevel(amplifier, slot)));
     }
 
     [Fact]
     public void EmptyHistogramKeepsTheGain()
     {
         PreAmplifier* amplifier = InitPreAmplifier((PreAmplifier*)calloc(1u, 1400u), 8d, 1000, 20000);
-        Assert.Equal(-1, czd(amplifier, 15d));
-        Assert.Equal(1d, cza(amplifier));
+        Assert.Equal(-1, GetPercentileLevel(amplifier, 15d));
+        Assert.Equal(1d, ComputeGain(amplifier));
         short* quiet = stackalloc short[3];
         AddToHistogram(amplifier, quiet, 3);
-        Assert.Equal(0, czb(amplifier));
+        Assert.Equal(0, GetLowLevel(amplifier));
     }
 
     [Fact]

@@ -138,12 +138,12 @@ public unsafe class StdTests
         char[] name = "a/b:c.d#e%f\0".ToCharArray();
         fixed (char* chars = name)
         {
-            cre(null, chars);
-            cre(null, null);
+            SanitizeFileName(null, chars);
+            SanitizeFileName(null, null);
         }
         Assert.Equal("a-b-c_d-e-f", new string(name, 0, 11));
-        Assert.Equal(844438, crl(null, 100));
-        Assert.Equal(new[] { 2020, 2029 }, new[] { ComputeCheck(null, 0), ComputeCheck(null, 1) });
+        Assert.Equal(844438, ComputeCheck((COwvPool*)null, 100));
+        Assert.Equal(new[] { 2020, 2029 }, new[] { ComputeCheck((ModelManager*)null, 0), ComputeCheck((ModelManager*)null, 1) });
     }
 
     [Fact]
