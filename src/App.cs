@@ -9,32 +9,32 @@ internal partial class Module1
     private static readonly unsafe CRuntimeClass* mainFrameClass = (CRuntimeClass*)calloc(1u, (uint)sizeof(CRuntimeClass));
     private static readonly unsafe CRuntimeClass* documentClass = (CRuntimeClass*)calloc(1u, (uint)sizeof(CRuntimeClass));
 
-    internal static unsafe AFX_MSGMAP* bxw()
+    internal static unsafe AFX_MSGMAP* GetWebViewMessageMap()
     {
         return webViewMessageMap;
     }
 
-    internal static unsafe AFX_MSGMAP* cso()
+    internal static unsafe AFX_MSGMAP* GetMainFrameMessageMap()
     {
         return mainFrameMessageMap;
     }
 
-    internal static unsafe AFX_MSGMAP* cub()
+    internal static unsafe AFX_MSGMAP* GetAppMessageMap()
     {
         return appMessageMap;
     }
 
-    internal static unsafe CRuntimeClass* dwg()
+    internal static unsafe CRuntimeClass* GetWebViewClass()
     {
         return webViewClass;
     }
 
-    internal static unsafe CRuntimeClass* een()
+    internal static unsafe CRuntimeClass* GetMainFrameClass()
     {
         return mainFrameClass;
     }
 
-    internal static unsafe CRuntimeClass* efv()
+    internal static unsafe CRuntimeClass* GetDocumentClass()
     {
         return documentClass;
     }
@@ -43,7 +43,7 @@ internal partial class Module1
     /// Constructs the handler in its 60-byte block. The reference count takes the block's first 4
     /// bytes, and the handler pointer returned is the block's +8, where AddRef and Release expect it.
     /// </summary>
-    internal static unsafe SimpleHandler* cfo(SimpleHandler* c, int useViews)
+    internal static unsafe SimpleHandler* InitSimpleHandler(SimpleHandler* c, int useViews)
     {
         *(int*)c = 0;
         return (SimpleHandler*)((nint)c + 8);
@@ -52,7 +52,7 @@ internal partial class Module1
     /// <summary>
     /// The view's browser reference is at offset 100; a view without a browser is skipped.
     /// </summary>
-    internal static unsafe void byh(CWebView* c)
+    internal static unsafe void FocusBrowser(CWebView* c)
     {
         CefBrowser* browser = GetBrowser((eu*)((nint)c + 100));
         if (browser != null)
@@ -61,7 +61,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void byg(CWebView* c)
+    internal static unsafe void CloseBrowser(CWebView* c)
     {
         CefBrowser* browser = GetBrowser((eu*)((nint)c + 100));
         if (browser != null)

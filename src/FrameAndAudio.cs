@@ -28,22 +28,23 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void cod(CMyETToolbar* c)
+    internal static unsafe void Destroy(CMyETToolbar* c)
     {
-        ebt((CMFCToolBar*)c);
+        Destroy((CMFCToolBar*)c);
     }
 
     /// <summary>
     /// Swallows mouse moves while the flag at offset 3392 is set, which happens between button down
-    /// and button up, and swallows every double click. All other messages are passed to ebs.
+    /// and button up, and swallows every double click. All other messages are passed to the base
+    /// toolbar's PreTranslateMessage.
     /// </summary>
-    internal static unsafe int coe(CMyETToolbar* c, tagMSG* pMsg)
+    internal static unsafe int PreTranslateMessage(CMyETToolbar* c, tagMSG* pMsg)
     {
         uint message = *(uint*)((nint)pMsg + 4);
         // WM_MOUSEMOVE while the left button is held
         if (message == 512u && *(byte*)((nint)c + 3392) != 0)
         {
-            // Returning 1 here skips ebs, so the move is never passed on.
+            // Returning 1 here skips the base toolbar, so the move is never passed on.
             return 1;
         }
         // WM_LBUTTONDOWN
@@ -61,7 +62,7 @@ internal partial class Module1
         {
             return 1;
         }
-        return ebs((CMFCToolBar*)c, pMsg);
+        return PreTranslateMessage((CMFCToolBar*)c, pMsg);
     }
 
     internal static unsafe int cof(CMFCToolBar* c)
@@ -103,14 +104,14 @@ internal partial class Module1
     /// The owner handle at offset 92 takes precedence. Only when it is zero is the parent of the
     /// window handle at offset 32 used.
     /// </summary>
-    internal static unsafe CWnd* com(CWnd* c)
+    internal static unsafe CWnd* GetOwner(CWnd* c)
     {
         uint owner = *(uint*)((nint)c + 92);
         if (owner != 0u)
         {
-            return ebp(owner);
+            return WndFromHandle(owner);
         }
-        return ebp(GetParent(*(int*)((nint)c + 32)));
+        return WndFromHandle(GetParent(*(int*)((nint)c + 32)));
     }
 
     internal static unsafe void coo(CMFCToolBar* c, CDC* A_0)
@@ -174,12 +175,12 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe int cpe(CPane* c)
+    internal static unsafe int GetExclusiveRowMode(CPane* c)
     {
         return *(int*)((nint)c + 376);
     }
 
-    internal static unsafe void cpf(CPane* c, int bExclusive)
+    internal static unsafe void SetExclusiveRowMode(CPane* c, int bExclusive)
     {
         *(int*)((nint)c + 376) = bExclusive;
     }
@@ -190,7 +191,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// This is the inverse of cpe: it returns 1 exactly when the flag at offset 376 is zero.
+    /// This is the inverse of GetExclusiveRowMode: it returns 1 exactly when the flag at offset 376
+    /// is zero.
     /// </summary>
     internal static unsafe int cph(CPane* c)
     {
@@ -295,7 +297,7 @@ internal partial class Module1
     /// <summary>
     /// bBigIcon is sent as wParam, so 0 asks for the small icon and 1 for the big one.
     /// </summary>
-    internal static unsafe HICON__* cqc(CBasePane* c, int bBigIcon)
+    internal static unsafe HICON__* GetIcon(CBasePane* c, int bBigIcon)
     {
         // WM_GETICON
         return (HICON__*)SendMessageW(*(int*)((nint)c + 32), 127u, (uint)bBigIcon, 0);
@@ -366,7 +368,7 @@ internal partial class Module1
         Destroy((CWaveOut*)c);
     }
 
-    internal static unsafe void cra(CFileManager* c)
+    internal static unsafe void Destroy(CFileManager* c)
     {
         dwn((ATL.cu*)c);
     }
@@ -428,35 +430,35 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe CRuntimeClass* csk()
+    internal static unsafe CRuntimeClass* GetMainFrameThisClass()
     {
-        return een();
+        return GetMainFrameClass();
     }
 
-    internal static unsafe AFX_MSGMAP* csn(CMainFrame* c)
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CMainFrame* c)
     {
-        return cso();
+        return GetMainFrameMessageMap();
     }
 
-    internal static unsafe void csr(CCustomStatusBar* c)
+    internal static unsafe void Destroy(CCustomStatusBar* c)
     {
-        eef((CMFCStatusBar*)c);
+        Destroy((CMFCStatusBar*)c);
     }
 
     /// <summary>
     /// The base handler runs first. The view is called only on activation, never on deactivation
     /// (state 0), and only when an active view exists.
     /// </summary>
-    internal static unsafe void csu(CMainFrame* c, uint nState, CWnd* pWndOther, int bMinimized)
+    internal static unsafe void OnActivate(CMainFrame* c, uint nState, CWnd* pWndOther, int bMinimized)
     {
-        eee((CFrameWndEx*)c, nState, pWndOther, bMinimized);
-        CWebView* view = (CWebView*)eed((CFrameWnd*)c);
+        OnActivate((CFrameWndEx*)c, nState, pWndOther, bMinimized);
+        CWebView* view = (CWebView*)GetActiveView((CFrameWnd*)c);
         // WA_ACTIVE or WA_CLICKACTIVE
         if (nState == 1u || nState == 2u)
         {
             if (view != null)
             {
-                byh(view);
+                FocusBrowser(view);
             }
         }
     }
@@ -465,9 +467,9 @@ internal partial class Module1
     /// A zero result from the call at 433 aborts creation before anything changes. On success the
     /// style is assigned rather than OR-ed, so any style bits set by that call are replaced.
     /// </summary>
-    internal static unsafe int csw(CMainFrame* c, tagCREATESTRUCTW* cs)
+    internal static unsafe int PreCreateWindow(CMainFrame* c, tagCREATESTRUCTW* cs)
     {
-        if (edw((CFrameWndEx*)c, cs) == 0)
+        if (PreCreateWindow((CFrameWndEx*)c, cs) == 0)
         {
             return 0;
         }
@@ -480,20 +482,20 @@ internal partial class Module1
     /// Offsets 24 and 28 are ptMinTrackSize in MINMAXINFO, so the frame cannot be resized below
     /// 1024×768. The other limits keep whatever the caller put there.
     /// </summary>
-    internal static unsafe void csz(CMainFrame* c, tagMINMAXINFO* lpMMI)
+    internal static unsafe void OnGetMinMaxInfo(CMainFrame* c, tagMINMAXINFO* lpMMI)
     {
         *(int*)((nint)lpMMI + 24) = 1024;
         *(int*)((nint)lpMMI + 28) = 768;
     }
 
-    internal static unsafe void ctb(CMainFrame* c)
+    internal static unsafe void OnClose(CMainFrame* c)
     {
-        CWebView* view = (CWebView*)eed((CFrameWnd*)c);
+        CWebView* view = (CWebView*)GetActiveView((CFrameWnd*)c);
         if (view != null)
         {
-            byg(view);
+            CloseBrowser(view);
         }
-        edp((CFrameWndEx*)c);
+        OnClose((CFrameWndEx*)c);
     }
 
     internal static unsafe int ctd(CFrameWndEx* c, CDockablePane* A_0)
@@ -525,9 +527,9 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int ctj(CFrameWndEx* c, CMFCPopupMenu* pMenuPane, uint uiToolbarID)
+    internal static unsafe int OnShowCustomizePane(CFrameWndEx* c, CMFCPopupMenu* pMenuPane, uint uiToolbarID)
     {
-        edo((CFrameImpl*)((nint)c + 308), pMenuPane, uiToolbarID);
+        AddDefaultButtonsToCustomizePane((CFrameImpl*)((nint)c + 308), pMenuPane, uiToolbarID);
         return 1;
     }
 
@@ -596,7 +598,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe void ctz(_cef_settings_t* s)
+    internal static unsafe void ClearSettings(_cef_settings_t* s)
     {
         cef_string_utf16_clear((_cef_string_utf16_t*)((nint)s + 8));
         cef_string_utf16_clear((_cef_string_utf16_t*)((nint)s + 20));
@@ -615,15 +617,15 @@ internal partial class Module1
         cef_string_utf16_clear((_cef_string_utf16_t*)((nint)s + 224));
     }
 
-    internal static unsafe AFX_MSGMAP* cua(CMyET2App* c)
+    internal static unsafe AFX_MSGMAP* GetMessageMap(CMyET2App* c)
     {
-        return cub();
+        return GetAppMessageMap();
     }
 
     /// <summary>
     /// With no main window, SetMenu receives window handle 0.
     /// </summary>
-    internal static unsafe void cuk(CMyET2App* c, CFrameImpl* pFrameImpl)
+    internal static unsafe void OnClosingMainFrame(CMyET2App* c, CFrameImpl* pFrameImpl)
     {
         CWnd* mainWnd = *(CWnd**)((nint)c + 32);
         int mainHandle;
@@ -642,7 +644,7 @@ internal partial class Module1
     /// CEF is shut down first. The mutex at offset 280 is released before its handle is closed, and
     /// a zero handle skips both calls.
     /// </summary>
-    internal static unsafe int cul(CMyET2App* c)
+    internal static unsafe int ExitInstance(CMyET2App* c)
     {
         CefShutdown();
         uint mutex = *(uint*)((nint)c + 280);
@@ -651,15 +653,15 @@ internal partial class Module1
             ReleaseMutex(mutex);
             CloseHandle(*(int*)((nint)c + 280));
         }
-        return eez((CWinAppEx*)c);
+        return ExitInstance((CWinAppEx*)c);
     }
 
-    internal static unsafe void cuo(CAboutDlg* c)
+    internal static unsafe void Destroy(CAboutDlg* c)
     {
-        cup((CDialogEx*)c);
+        Destroy((CDialogEx*)c);
     }
 
-    internal static unsafe void cuq(CAboutDlg* c, CDataExchange* pDX)
+    internal static unsafe void DoDataExchange(CAboutDlg* c, CDataExchange* pDX)
     {
     }
 
@@ -671,7 +673,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe SimpleApp* cuy(ly* c)
+    internal static unsafe SimpleApp* GetSimpleApp(ly* c)
     {
         return *(SimpleApp**)c;
     }
@@ -709,9 +711,9 @@ internal partial class Module1
     /// The ushort cast keeps only the low 16 bits of the id, because a resource id passed in place
     /// of a name pointer must fit in 16 bits.
     /// </summary>
-    internal static unsafe int cvf(CDialog* c, uint nIDTemplate, CWnd* pParentWnd)
+    internal static unsafe int Create(CDialog* c, uint nIDTemplate, CWnd* pParentWnd)
     {
-        return cvf(c, (char*)(ushort)nIDTemplate, pParentWnd);
+        return Create(c, (char*)(ushort)nIDTemplate, pParentWnd);
     }
 
     internal static unsafe void cvg(CWinAppEx* c)
@@ -768,7 +770,7 @@ internal partial class Module1
         return *(int*)((nint)c + 172) & 1;
     }
 
-    internal static unsafe CMFCToolTipInfo* cvv(CMFCToolTipInfo* c)
+    internal static unsafe CMFCToolTipInfo* InitToolTipInfo(CMFCToolTipInfo* c)
     {
         *(int*)c = 0;
         *(int*)((nint)c + 4) = 1;
@@ -790,17 +792,17 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe CRuntimeClass* cvx()
+    internal static unsafe CRuntimeClass* GetDocumentThisClass()
     {
-        return efv();
+        return GetDocumentClass();
     }
 
-    internal static unsafe int cwd(CMyET2Doc* c)
+    internal static unsafe int OnNewDocument(CMyET2Doc* c)
     {
-        return efs((CDocument*)c) != 0 ? 1 : 0;
+        return OnNewDocument((CDocument*)c) != 0 ? 1 : 0;
     }
 
-    internal static unsafe void cwe(CMyET2Doc* c, CArchive* ar)
+    internal static unsafe void Serialize(CMyET2Doc* c, CArchive* ar)
     {
     }
 
@@ -824,12 +826,12 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void cwk(CDocument* c, int bModified)
+    internal static unsafe void SetModifiedFlag(CDocument* c, int bModified)
     {
         *(int*)((nint)c + 72) = bModified;
     }
 
-    internal static unsafe int cwl(CDocument* c)
+    internal static unsafe int IsModified(CDocument* c)
     {
         return *(int*)((nint)c + 72);
     }

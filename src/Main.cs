@@ -45,13 +45,13 @@ internal partial class Module1
             // browser_subprocess_path
             cef_string_utf16_set(path, (uint)programPath.Length, (_cef_string_utf16_t*)((nint)settings + 8), 1);
         }
-        ctz(settings);
+        ClearSettings(settings);
 
         CMainFrame* frame = stackalloc CMainFrame[1];
         tagCREATESTRUCTW* cs = stackalloc tagCREATESTRUCTW[1];
         tagMINMAXINFO* minMax = stackalloc tagMINMAXINFO[1];
-        csw(frame, cs);
-        csz(frame, minMax);
+        PreCreateWindow(frame, cs);
+        OnGetMinMaxInfo(frame, minMax);
         Console.WriteLine("window style 0x{0:X8}, minimum size {1}x{2}", *(int*)((nint)cs + 32), *(int*)((nint)minMax + 24), *(int*)((nint)minMax + 28));
         *(int*)((nint)frame + 32) = CreateWindowExW(0u, null, null, *(uint*)((nint)cs + 32), 0, 0, 1024, 768, 0, 0, 0, null);
         *(CMainFrame**)((nint)app + 32) = frame;
@@ -61,7 +61,7 @@ internal partial class Module1
         *(CefBrowser**)((nint)view + 100) = CreateBrowserSync(*(CefClient**)((nint)cefApp + 8));
         *(CWebView**)((nint)frame + 216) = view;
         // WA_ACTIVE
-        csu(frame, 1u, null, 0);
+        OnActivate(frame, 1u, null, 0);
 
         MyETHttpServer* server = stackalloc MyETHttpServer[1];
         string url = ConfigurationManager.AppSettings["ServerUrl"];
@@ -117,14 +117,14 @@ internal partial class Module1
 
         Console.WriteLine("press Enter to exit");
         Console.ReadLine();
-        // OnClosingMainFrame: the menu goes back on the main window before the frame closes.
-        cuk(app, (CFrameImpl*)((nint)frame + 308));
-        ctb(frame);
+        // The menu goes back on the main window before the frame closes.
+        OnClosingMainFrame(app, (CFrameImpl*)((nint)frame + 308));
+        OnClose(frame);
         Close(server);
         WaitForThread(server);
         AudioPlayerClose((CAudioPlayer*)((nint)pool + 48));
         FreeBuffers(reader);
-        return cul(app);
+        return ExitInstance(app);
     }
 
     /// <summary>

@@ -16,10 +16,10 @@ internal partial class Module1 {
         return cef_string_utf16_set(cao((std.fz*)str), length, s, 1) != 0;
     }
     internal static unsafe CRuntimeClass* GetThisClass() {
-        return dwg();
+        return GetWebViewClass();
     }
     internal static unsafe AFX_MSGMAP* GetMessageMap(CWebView* self) {
-        return bxw();
+        return GetWebViewMessageMap();
     }
     internal static unsafe void OnDraw(CWebView* self, CDC* pDC) {
     }
@@ -265,7 +265,7 @@ internal partial class Module1 {
         bool done = false;
         try {
             if (handler != null) {
-                constructed = cfo(handler, 1);
+                constructed = InitSimpleHandler(handler, 1);
             } else {
                 constructed = null;
             }
@@ -471,7 +471,7 @@ internal partial class Module1 {
         return (float)System.Math.Log10((double)(float)(peakvalue / 32767d * 10d));
     }
     internal static unsafe void ReleaseSingleLock(CSingleLock* self) {
-        dyg(self);
+        Unlock(self);
     }
     /// <summary>
     /// The timeout is ignored; the call blocks until entered and always reports 1.
@@ -514,7 +514,7 @@ internal partial class Module1 {
         AfxThrowOleException(hr);
     }
     internal static unsafe CFont* GetFont(CWnd* self) {
-        return (CFont*)dys(SendMessageW(*(int*)((nint)self + 32), 49u, 0u, 0));
+        return (CFont*)FontFromHandle(SendMessageW(*(int*)((nint)self + 32), 49u, 0u, 0));
     }
     /// <summary>
     /// Returns 1 minus the ratio of the overall mean to the mean of the top tenth. Example: ten

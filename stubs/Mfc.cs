@@ -210,12 +210,12 @@ internal partial class Module1
         return (void*)found;
     }
 
-    internal static unsafe CWnd* ebp(uint hWnd)
+    internal static unsafe CWnd* WndFromHandle(uint hWnd)
     {
         return (CWnd*)FromHandle((int)hWnd, 96u, 32);
     }
 
-    internal static unsafe CFont* dys(int hFont)
+    internal static unsafe CFont* FontFromHandle(int hFont)
     {
         return (CFont*)FromHandle(hFont, 8u, 4);
     }
@@ -233,7 +233,7 @@ internal partial class Module1
     /// <summary>
     /// CSingleLock::Unlock: a held lock is released through its object's Unlock; 1 when not held.
     /// </summary>
-    internal static unsafe int dyg(CSingleLock* c)
+    internal static unsafe int Unlock(CSingleLock* c)
     {
         if (*(int*)((nint)c + 8) != 0)
         {
@@ -242,32 +242,32 @@ internal partial class Module1
         return *(int*)((nint)c + 8) == 0 ? 1 : 0;
     }
 
-    internal static unsafe int ebs(CMFCToolBar* c, tagMSG* pMsg)
+    internal static unsafe int PreTranslateMessage(CMFCToolBar* c, tagMSG* pMsg)
     {
         return 0;
     }
 
-    internal static unsafe void ebt(CMFCToolBar* c)
+    internal static unsafe void Destroy(CMFCToolBar* c)
     {
     }
 
-    internal static unsafe void eef(CMFCStatusBar* c)
+    internal static unsafe void Destroy(CMFCStatusBar* c)
     {
     }
 
-    internal static unsafe void cup(CDialogEx* c)
+    internal static unsafe void Destroy(CDialogEx* c)
     {
     }
 
-    internal static unsafe void edo(CFrameImpl* c, CMFCPopupMenu* pMenuPane, uint uiToolbarID)
+    internal static unsafe void AddDefaultButtonsToCustomizePane(CFrameImpl* c, CMFCPopupMenu* pMenuPane, uint uiToolbarID)
     {
     }
 
-    internal static unsafe void edp(CFrameWndEx* c)
+    internal static unsafe void OnClose(CFrameWndEx* c)
     {
     }
 
-    internal static unsafe int edw(CFrameWndEx* c, tagCREATESTRUCTW* cs)
+    internal static unsafe int PreCreateWindow(CFrameWndEx* c, tagCREATESTRUCTW* cs)
     {
         return 1;
     }
@@ -275,16 +275,16 @@ internal partial class Module1
     /// <summary>
     /// The active view is kept at offset 216.
     /// </summary>
-    internal static unsafe CWnd* eed(CFrameWnd* c)
+    internal static unsafe CWnd* GetActiveView(CFrameWnd* c)
     {
         return *(CWnd**)((nint)c + 216);
     }
 
-    internal static unsafe void eee(CFrameWndEx* c, uint nState, CWnd* pWndOther, int bMinimized)
+    internal static unsafe void OnActivate(CFrameWndEx* c, uint nState, CWnd* pWndOther, int bMinimized)
     {
     }
 
-    internal static unsafe int eez(CWinAppEx* c)
+    internal static unsafe int ExitInstance(CWinAppEx* c)
     {
         return 0;
     }
@@ -292,7 +292,7 @@ internal partial class Module1
     /// <summary>
     /// A new document starts unmodified.
     /// </summary>
-    internal static unsafe int efs(CDocument* c)
+    internal static unsafe int OnNewDocument(CDocument* c)
     {
         *(int*)((nint)c + 72) = 0;
         return 1;
@@ -302,7 +302,7 @@ internal partial class Module1
     /// Creates the modeless dialog's window, a child of the parent's, keeping the template at offset
     /// 96 and the parent at offset 100.
     /// </summary>
-    internal static unsafe int cvf(CDialog* c, char* lpszTemplateName, CWnd* pParentWnd)
+    internal static unsafe int Create(CDialog* c, char* lpszTemplateName, CWnd* pParentWnd)
     {
         *(char**)((nint)c + 96) = lpszTemplateName;
         *(CWnd**)((nint)c + 100) = pParentWnd;

@@ -21,10 +21,10 @@ public unsafe class AppTests
         CMainFrame* frame = stackalloc CMainFrame[1];
         tagCREATESTRUCTW* cs = stackalloc tagCREATESTRUCTW[1];
         tagMINMAXINFO* minMax = stackalloc tagMINMAXINFO[1];
-        Assert.Equal(1, csw(frame, cs));
+        Assert.Equal(1, PreCreateWindow(frame, cs));
         // WS_OVERLAPPEDWINDOW | WS_MAXIMIZE | FWS_ADDTOTITLE
         Assert.Equal(0x00CF0000 | 0x01000000 | 0x8000, *(int*)((nint)cs + 32));
-        csz(frame, minMax);
+        OnGetMinMaxInfo(frame, minMax);
         Assert.Equal(1024, *(int*)((nint)minMax + 24));
         Assert.Equal(768, *(int*)((nint)minMax + 28));
 
@@ -36,17 +36,17 @@ public unsafe class AppTests
         *(CWebView**)((nint)frame + 216) = view;
         CefBrowserHost* host = GetBrowserHost(GetHost(browser));
 
-        csu(frame, 0u, null, 0);
+        OnActivate(frame, 0u, null, 0);
         Assert.Equal(0, *(sbyte*)((nint)host + 8));
-        csu(frame, 2u, null, 0);
+        OnActivate(frame, 2u, null, 0);
         Assert.Equal(1, *(sbyte*)((nint)host + 8));
 
-        cuk(app, (CFrameImpl*)((nint)frame + 308));
+        OnClosingMainFrame(app, (CFrameImpl*)((nint)frame + 308));
         Assert.Equal(*(int*)((nint)app + 288), ((Window)HandleTarget(*(int*)((nint)frame + 32))).Menu);
-        ctb(frame);
+        OnClose(frame);
         Assert.Equal(1, *(sbyte*)((nint)host + 9));
         Assert.Equal(1, *(int*)((nint)browser - 8));
-        Assert.Equal(0, cul(app));
+        Assert.Equal(0, ExitInstance(app));
         Assert.False(Release(handler));
         Assert.True(Release(handler));
     }
@@ -55,11 +55,11 @@ public unsafe class AppTests
     public void ActivationAndCloseWithoutViewTouchNoBrowser()
     {
         CMainFrame* frame = stackalloc CMainFrame[1];
-        csu(frame, 1u, null, 0);
-        ctb(frame);
+        OnActivate(frame, 1u, null, 0);
+        OnClose(frame);
         CMyET2App* app = stackalloc CMyET2App[1];
-        cuk(app, null);
-        Assert.Equal(0, cul(app));
+        OnClosingMainFrame(app, null);
+        Assert.Equal(0, ExitInstance(app));
     }
 
     [Fact]
@@ -70,7 +70,7 @@ public unsafe class AppTests
         int Send(uint message)
         {
             *(uint*)((nint)msg + 4) = message;
-            return coe(toolbar, msg);
+            return PreTranslateMessage(toolbar, msg);
         }
         Assert.Equal(0, Send(512u));
         Assert.Equal(0, Send(513u));
@@ -152,22 +152,22 @@ public unsafe class AppTests
     public void DocumentAboutDialogAndControls()
     {
         CMyET2Doc* document = stackalloc CMyET2Doc[1];
-        cwk((CDocument*)document, 1);
-        Assert.Equal(1, cwl((CDocument*)document));
-        Assert.Equal(1, cwd(document));
-        Assert.Equal(0, cwl((CDocument*)document));
+        SetModifiedFlag((CDocument*)document, 1);
+        Assert.Equal(1, IsModified((CDocument*)document));
+        Assert.Equal(1, OnNewDocument(document));
+        Assert.Equal(0, IsModified((CDocument*)document));
 
         CWnd* parent = stackalloc CWnd[1];
         *(int*)((nint)parent + 32) = CreateWindowExW(0u, null, null, 0u, 0, 0, 0, 0, 0, 0, 0, null);
         CAboutDlg* about = stackalloc CAboutDlg[1];
-        Assert.Equal(1, cvf((CDialog*)about, 0x10064u, parent));
+        Assert.Equal(1, Create((CDialog*)about, 0x10064u, parent));
         Assert.Equal(100, *(int*)((nint)about + 96));
         int dialog = *(int*)((nint)about + 32);
         Assert.Equal((uint)*(int*)((nint)parent + 32), GetParent(dialog));
-        Assert.Equal(*(int*)((nint)parent + 32), *(int*)((nint)com((CWnd*)about) + 32));
+        Assert.Equal(*(int*)((nint)parent + 32), *(int*)((nint)GetOwner((CWnd*)about) + 32));
         *(int*)((nint)about + 92) = 77;
-        Assert.Equal(77, *(int*)((nint)com((CWnd*)about) + 32));
-        cuo(about);
+        Assert.Equal(77, *(int*)((nint)GetOwner((CWnd*)about) + 32));
+        Destroy(about);
 
         Window window = (Window)HandleTarget(dialog);
         DisableControl((CWnd*)about);

@@ -128,7 +128,7 @@ public unsafe class StdTests
 
         _cef_settings_t* settings = (_cef_settings_t*)calloc(1u, 236u);
         ConvertToCefString(NewString("cache"), (_cef_string_utf16_t*)((nint)settings + 224));
-        ctz(settings);
+        ClearSettings(settings);
         Assert.Equal(0, *(int*)((nint)settings + 228));
     }
 
