@@ -8,7 +8,7 @@ internal partial class Module1
     /// being read, and two zero-size buffers are equal.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool coa(sbyte* _Left, uint _Left_size, sbyte* _Right, uint _Right_size)
+    internal static unsafe bool CharsEqual(sbyte* _Left, uint _Left_size, sbyte* _Right, uint _Right_size)
     {
         if (_Left_size != _Right_size)
         {
@@ -1081,29 +1081,29 @@ internal partial class Module1
         *(int*)((nint)c + 64) = total;
     }
 
-    internal static unsafe void czi(std.mx* c)
+    internal static unsafe void VectorDestroy(std.mx* c)
     {
-        czk(c);
+        VectorTidy(c);
     }
 
     /// <summary>
-    /// Offset 4 is the current end and offset 8 the end of storage, since czr measures capacity
-    /// from offset 0 to offset 8. czm is taken only when the two are equal, meaning no spare room
-    /// remains.
+    /// Offset 4 is the current end and offset 8 the end of storage, since VectorCalculateGrowth
+    /// measures capacity from offset 0 to offset 8. VectorEmplaceReallocate is taken only when the
+    /// two are equal, meaning no spare room remains.
     /// </summary>
-    internal static unsafe int* czj(std.mx* c, int* value)
+    internal static unsafe int* VectorPushBack(std.mx* c, int* value)
     {
         uint last = *(uint*)((nint)c + 4);
         if ((int)last != *(int*)((nint)c + 8))
         {
-            return czl(c, value);
+            return VectorEmplaceWithUnusedCapacity(c, value);
         }
-        return czm(c, last, value);
+        return VectorEmplaceReallocate(c, last, value);
     }
 
-    internal static unsafe int* czn(int* _First, int* _Last, int* _Dest, std.my* _Al)
+    internal static unsafe int* UninitializedMove(int* _First, int* _Last, int* _Dest, std.my* _Al)
     {
-        czt(_First, _Last, _Dest);
+        CopyMemmove(_First, _Last, _Dest);
         return _Dest + (_Last - _First);
     }
 
@@ -1112,10 +1112,10 @@ internal partial class Module1
     /// _Newsize is used. Comparing against maxSize - half keeps half + capacity from passing the
     /// maximum or wrapping; past that point the maximum is returned.
     /// </summary>
-    internal static unsafe uint czr(std.mx* c, uint _Newsize)
+    internal static unsafe uint VectorCalculateGrowth(std.mx* c, uint _Newsize)
     {
         uint capacity = (uint)(*(int*)((nint)c + 8) - *(int*)c >> 2);
-        uint maxSize = czs(c);
+        uint maxSize = MaxSize(c);
         uint half = capacity >> 1;
         if (capacity > maxSize - half)
         {
@@ -1128,7 +1128,7 @@ internal partial class Module1
     /// <summary>
     /// This is 2^30 - 1, the largest int count whose byte size (count &lt;&lt; 2) fits in 32 bits.
     /// </summary>
-    internal static unsafe uint czs(std.mx* c)
+    internal static unsafe uint MaxSize(std.mx* c)
     {
         return 1073741823u;
     }
@@ -1137,7 +1137,7 @@ internal partial class Module1
     /// memmove copies overlapping ranges correctly. The return value points one past the last int
     /// written.
     /// </summary>
-    internal static unsafe int* czt(int* _First, int* _Last, int* _Dest)
+    internal static unsafe int* CopyMemmove(int* _First, int* _Last, int* _Dest)
     {
         uint byteCount = (uint)(int)((nint)_Last - (nint)_First);
         memmove((void*)_Dest, (void*)_First, byteCount);
@@ -1145,15 +1145,15 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Counts above the maximum go to bwh before the shift, which would otherwise wrap. Zero bytes
-    /// yields null, blocks of 4096 bytes or more come from AllocateAligned, and smaller blocks come
-    /// from new.
+    /// Counts above the maximum go to ThrowBadArrayNewLength before the shift, which would otherwise
+    /// wrap. Zero bytes yields null, blocks of 4096 bytes or more come from AllocateAligned, and
+    /// smaller blocks come from new.
     /// </summary>
-    internal static unsafe int* czu(std.my* c, uint _Count)
+    internal static unsafe int* AllocateInts(std.my* c, uint _Count)
     {
         if (_Count > 1073741823u)
         {
-            bwh();
+            ThrowBadArrayNewLength();
         }
         uint byteCount = _Count << 2;
         void* block;

@@ -8,12 +8,12 @@ internal partial class Module1 {
     internal static unsafe bool ConvertToCefString(std.dd* str, _cef_string_utf16_t* s) {
         // The size at +16 is a byte count for this 8-bit string.
         uint length = (uint)(*(int*)((nint)str + 16));
-        return cef_string_utf8_to_utf16(caq((std.ga*)str), length, s) != 0;
+        return cef_string_utf8_to_utf16(StringChars((std.ga*)str), length, s) != 0;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ConvertToCefString(std.df* str, _cef_string_utf16_t* s) {
         uint length = (uint)(*(int*)((nint)str + 16));
-        return cef_string_utf16_set(cao((std.fz*)str), length, s, 1) != 0;
+        return cef_string_utf16_set(StringChars((std.fz*)str), length, s, 1) != 0;
     }
     internal static unsafe CRuntimeClass* GetThisClass() {
         return GetWebViewClass();
@@ -24,7 +24,7 @@ internal partial class Module1 {
     internal static unsafe void OnDraw(CWebView* self, CDC* pDC) {
     }
     internal static unsafe void MapDestroy(std.dq* self) {
-        cac((std.fw*)self, (std.gd*)self);
+        TreeEraseHead((std.fw*)self, (std.gd*)self);
     }
     internal static unsafe CefBrowserHost* GetBrowserHost(es* self) {
         return *(CefBrowserHost**)self;
@@ -43,16 +43,16 @@ internal partial class Module1 {
             } while (*end != 0);
         }
         int length = (int)((nint)end - (nint)_Ptr);
-        return cau(self, _Ptr, (uint)length);
+        return StringAssign(self, _Ptr, (uint)length);
     }
     internal static unsafe std.dd* StringAssign(std.dd* self, std.dd* _Right) {
-        // Self-assignment must return early, because cat clears self before cav copies from
-        // _Right.
+        // Self-assignment must return early, because StringTidy clears self before
+        // StringTakeContents copies from _Right.
         if ((nint)self == (nint)_Right) {
             return self;
         }
-        cat(self);
-        cav(self, _Right);
+        StringTidy(self);
+        StringTakeContents(self, _Right);
         return self;
     }
     internal static unsafe void DestroyStorage(std.fx* self) {
@@ -121,7 +121,7 @@ internal partial class Module1 {
                 TreeEraseNodes(self, _Al, *(std.fv**)((nint)_Rootnode + 8));
                 std.fv* node = _Rootnode;
                 _Rootnode = *(std.fv**)_Rootnode;
-                cbf(_Al, node);
+                TreeFreeNode(_Al, node);
             } while (*(sbyte*)((nint)_Rootnode + 13) == 0);
         }
     }
@@ -155,7 +155,7 @@ internal partial class Module1 {
         uint blockSize = _Bytes + 35u;
         // Unsigned wraparound of _Bytes + 35 shows up as a sum no larger than _Bytes.
         if (blockSize <= _Bytes) {
-            bwh();
+            ThrowBadArrayNewLength();
         }
         void* block = @new(blockSize);
         if (block == null) {
@@ -171,7 +171,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe char* AllocateWideChars(std.gc* self, uint _Count) {
         if (_Count > 2147483647u) {
-            bwh();
+            ThrowBadArrayNewLength();
         }
         uint byteCount = _Count << 1;
         void* memory;
@@ -375,7 +375,7 @@ internal partial class Module1 {
         } else {
             byteCount = -1;
         }
-        int* peaks = (int*)duv((uint)byteCount);
+        int* peaks = (int*)NewArray((uint)byteCount);
         int block = 0;
         short* blockStart;
         if (0 < blockCount) {
@@ -540,7 +540,7 @@ internal partial class Module1 {
         // The sort must run before the top-tenth sum, because that sum reads the first nSize/10
         // entries as the largest ones. This relies on the kc predicate ordering descending, as in
         // InsertionSortDescending.
-        ckp(ary, end, (int)((nint)end - (nint)ary >> 2), pred);
+        SortDescending(ary, end, (int)((nint)end - (nint)ary >> 2), pred);
         topIndex = 0;
         // With fewer than 10 entries topCount is 0, so topAverage becomes 0/0 (NaN). The zero
         // check below does not catch NaN, and the result is NaN.
@@ -823,14 +823,14 @@ internal partial class Module1 {
     }
     internal static unsafe void DestroyObjectStore(std.dj* self) {
         std.dj* member = (std.dj*)((nint)self + 80);
-        cmc(member);
-        dzu((std.fs*)member);
+        DestroyStrings(member);
+        VectorTidy((std.fs*)member);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool HasKey(Poco.JSON.Object* self, std.dd* key) {
         Poco.JSON.Object* values = (Poco.JSON.Object*)((nint)self + 4);
         // A lookup miss returns the head node, whose address is stored first in the map.
-        return (nint)cmi((std.dq*)values, key) != *(int*)values;
+        return (nint)MapFind((std.dq*)values, key) != *(int*)values;
     }
     internal static unsafe void DestroyJsonObject(BranchIO.JSONObject* self) {
         eay((Poco.JSON.Object*)self);
@@ -868,7 +868,7 @@ internal partial class Module1 {
         uint leftSize;
         uint rightSize = (uint)(*(int*)((nint)_Right + 16));
         leftSize = (uint)(*(int*)((nint)_Left + 16));
-        return chv(caq((std.ga*)_Left), leftSize, caq((std.ga*)_Right), rightSize) < 0;
+        return CompareChars(StringChars((std.ga*)_Left), leftSize, StringChars((std.ga*)_Right), rightSize) < 0;
     }
     internal static unsafe MicrophoneController* InitMicrophoneController(MicrophoneController* self) {
         *(int*)self = -1;
@@ -925,14 +925,14 @@ internal partial class Module1 {
             } while (*end != 0);
         }
         int length = (int)((nint)end - (nint)_Ptr);
-        return chx(self, _Ptr, (uint)length);
+        return StringAppend(self, _Ptr, (uint)length);
     }
     internal static unsafe std.dd* StringAssignCopy(std.dd* self, std.dd* _Right) {
         if ((nint)self == (nint)_Right) {
             return self;
         }
         uint length = (uint)(*(int*)((nint)_Right + 16));
-        cau(self, caq((std.ga*)_Right), length);
+        StringAssign(self, StringChars((std.ga*)_Right), length);
         return self;
     }
     /// <summary>
@@ -955,6 +955,6 @@ internal partial class Module1 {
         uint selfSize;
         uint rightSize = (uint)(*(int*)((nint)_Right + 16));
         selfSize = (uint)(*(int*)((nint)self + 16));
-        return coa(caq((std.ga*)self), selfSize, caq((std.ga*)_Right), rightSize);
+        return CharsEqual(StringChars((std.ga*)self), selfSize, StringChars((std.ga*)_Right), rightSize);
     }
 }

@@ -100,14 +100,15 @@ internal partial class Module1
     /// <summary>
     /// Throws for a count whose byte size cannot be represented; it never returns.
     /// </summary>
-    internal static void bwh()
+    internal static void ThrowBadArrayNewLength()
     {
         throw new OutOfMemoryException("bad array new length");
     }
 
     /// <summary>
-    /// Frees a block of byteCount bytes from AllocateChars, AllocateWideChars or czu. Blocks of 4096
-    /// bytes or more came from AllocateAligned and are freed through the address stored before them.
+    /// Frees a block of byteCount bytes from AllocateChars, AllocateWideChars or AllocateInts. Blocks
+    /// of 4096 bytes or more came from AllocateAligned and are freed through the address stored
+    /// before them.
     /// </summary>
     internal static unsafe void Deallocate(void* memory, uint byteCount)
     {
@@ -118,7 +119,7 @@ internal partial class Module1
         delete(memory, byteCount);
     }
 
-    internal static unsafe sbyte* caq(std.ga* c)
+    internal static unsafe sbyte* StringChars(std.ga* c)
     {
         // Capacities above 15 no longer fit the 16-byte buffer, which then holds a heap pointer.
         if (*(uint*)((nint)c + 20) > 15u)
@@ -128,7 +129,7 @@ internal partial class Module1
         return (sbyte*)c;
     }
 
-    internal static unsafe char* cao(std.fz* c)
+    internal static unsafe char* StringChars(std.fz* c)
     {
         if (*(uint*)((nint)c + 20) > 7u)
         {
@@ -137,12 +138,12 @@ internal partial class Module1
         return (char*)c;
     }
 
-    internal static unsafe std.dd* cau(std.dd* c, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.dd* StringAssign(std.dd* c, sbyte* _Ptr, uint _Count)
     {
         return StringWriteAt(c, 0u, _Ptr, _Count);
     }
 
-    internal static unsafe std.dd* chx(std.dd* c, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.dd* StringAppend(std.dd* c, sbyte* _Ptr, uint _Count)
     {
         return StringWriteAt(c, *(uint*)((nint)c + 16), _Ptr, _Count);
     }
@@ -156,7 +157,7 @@ internal partial class Module1
     {
         uint size = keep + _Count;
         uint capacity = *(uint*)((nint)c + 20);
-        sbyte* old = caq((std.ga*)c);
+        sbyte* old = StringChars((std.ga*)c);
         sbyte* chars = old;
         if (size > capacity)
         {
@@ -169,7 +170,7 @@ internal partial class Module1
         chars[size] = 0;
         if (chars != old)
         {
-            cat(c);
+            StringTidy(c);
             *(sbyte**)c = chars;
             *(uint*)((nint)c + 20) = capacity;
         }
@@ -177,7 +178,7 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe void cat(std.dd* c)
+    internal static unsafe void StringTidy(std.dd* c)
     {
         uint capacity = *(uint*)((nint)c + 20);
         if (capacity > 15u)
@@ -187,13 +188,13 @@ internal partial class Module1
         StringInitEmpty(c);
     }
 
-    internal static unsafe void cav(std.dd* c, std.dd* _Right)
+    internal static unsafe void StringTakeContents(std.dd* c, std.dd* _Right)
     {
         memmove(c, _Right, 24u);
         StringInitEmpty(_Right);
     }
 
-    internal static unsafe int chv(sbyte* _Left, uint _Left_size, sbyte* _Right, uint _Right_size)
+    internal static unsafe int CompareChars(sbyte* _Left, uint _Left_size, sbyte* _Right, uint _Right_size)
     {
         uint count = _Left_size < _Right_size ? _Left_size : _Right_size;
         for (uint index = 0u; index < count; index++)
@@ -206,7 +207,7 @@ internal partial class Module1
         return _Left_size < _Right_size ? -1 : _Left_size > _Right_size ? 1 : 0;
     }
 
-    internal static unsafe void czk(std.mx* c)
+    internal static unsafe void VectorTidy(std.mx* c)
     {
         int first = *(int*)c;
         if (first != 0)
@@ -218,7 +219,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int* czl(std.mx* c, int* value)
+    internal static unsafe int* VectorEmplaceWithUnusedCapacity(std.mx* c, int* value)
     {
         int* last = *(int**)((nint)c + 4);
         *last = *value;
@@ -227,29 +228,29 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Moves the elements into new storage sized by czr, with the value placed at _Whereptr, and
-    /// frees the old storage.
+    /// Moves the elements into new storage sized by VectorCalculateGrowth, with the value placed at
+    /// _Whereptr, and frees the old storage.
     /// </summary>
-    internal static unsafe int* czm(std.mx* c, uint _Whereptr, int* value)
+    internal static unsafe int* VectorEmplaceReallocate(std.mx* c, uint _Whereptr, int* value)
     {
         int* first = *(int**)c;
         int* last = *(int**)((nint)c + 4);
         int* where = (int*)_Whereptr;
         uint size = (uint)(last - first) + 1u;
-        uint capacity = czr(c, size);
-        int* storage = czu((std.my*)c, capacity);
+        uint capacity = VectorCalculateGrowth(c, size);
+        int* storage = AllocateInts((std.my*)c, capacity);
         int* placed = storage + (where - first);
         *placed = *value;
-        czn(first, where, storage, (std.my*)c);
-        czn(where, last, placed + 1, (std.my*)c);
-        czk(c);
+        UninitializedMove(first, where, storage, (std.my*)c);
+        UninitializedMove(where, last, placed + 1, (std.my*)c);
+        VectorTidy(c);
         *(int**)c = storage;
         *(int**)((nint)c + 4) = storage + size;
         *(int**)((nint)c + 8) = storage + capacity;
         return placed;
     }
 
-    internal static unsafe std.fv* cmi(std.dq* c, std.dd* _Keyval)
+    internal static unsafe std.fv* MapFind(std.dq* c, std.dd* _Keyval)
     {
         std.fv* head = *(std.fv**)c;
         std.fv* bound = head;
@@ -269,38 +270,38 @@ internal partial class Module1
         return IsKeyAtBound(c, bound, _Keyval) ? bound : head;
     }
 
-    internal static unsafe void cbf(std.gd* _Al, std.fv* _Pnode)
+    internal static unsafe void TreeFreeNode(std.gd* _Al, std.fv* _Pnode)
     {
-        cat((std.dd*)((nint)_Pnode + 16));
-        cat((std.dd*)((nint)_Pnode + 40));
+        StringTidy((std.dd*)((nint)_Pnode + 16));
+        StringTidy((std.dd*)((nint)_Pnode + 40));
         delete(_Pnode, 64u);
     }
 
-    internal static unsafe void cac(std.fw* c, std.gd* _Al)
+    internal static unsafe void TreeEraseHead(std.fw* c, std.gd* _Al)
     {
         std.fv* head = *(std.fv**)c;
         TreeEraseNodes(c, _Al, *(std.fv**)((nint)head + 4));
         delete(head, 64u);
     }
 
-    internal static unsafe void cmc(std.dj* c)
+    internal static unsafe void DestroyStrings(std.dj* c)
     {
         for (nint element = *(nint*)c; element != *(nint*)((nint)c + 4); element += 24)
         {
-            cat((std.dd*)element);
+            StringTidy((std.dd*)element);
         }
     }
 
-    internal static unsafe void dzu(std.fs* c)
+    internal static unsafe void VectorTidy(std.fs* c)
     {
-        czk((std.mx*)c);
+        VectorTidy((std.mx*)c);
     }
 
     /// <summary>
     /// Insertion sort at 32 elements or fewer, heap sort once _Ideal runs out, else a partition with
     /// the smaller side sorted by recursion. _Ideal shrinks to three quarters at each partition.
     /// </summary>
-    internal static unsafe void ckp(int* _First, int* _Last, int _Ideal, std.kc _Pred)
+    internal static unsafe void SortDescending(int* _First, int* _Last, int _Ideal, std.kc _Pred)
     {
         while (true)
         {
@@ -333,12 +334,12 @@ internal partial class Module1
             _Ideal = (_Ideal >> 1) + (_Ideal >> 2);
             if (pivotFirst - _First < _Last - pivotLast)
             {
-                ckp(_First, pivotFirst, _Ideal, _Pred);
+                SortDescending(_First, pivotFirst, _Ideal, _Pred);
                 _First = pivotLast;
             }
             else
             {
-                ckp(pivotLast, _Last, _Ideal, _Pred);
+                SortDescending(pivotLast, _Last, _Ideal, _Pred);
                 _Last = pivotFirst;
             }
         }

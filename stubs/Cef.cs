@@ -203,7 +203,7 @@ internal partial class Module1
         cef_string_utf16_clear(output);
         if (copy != 0)
         {
-            char* chars = (char*)duv((src_len + 1u) * 2u);
+            char* chars = (char*)NewArray((src_len + 1u) * 2u);
             memmove(chars, src, src_len * 2u);
             chars[src_len] = '\0';
             src = chars;

@@ -11,7 +11,7 @@ internal partial class Module1
         return (void*)Marshal.AllocHGlobal((IntPtr)(long)size);
     }
 
-    internal static unsafe void* duv(uint size)
+    internal static unsafe void* NewArray(uint size)
     {
         return @new(size);
     }

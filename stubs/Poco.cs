@@ -35,7 +35,7 @@ internal partial class Module1
     {
         std.dq* values = (std.dq*)((nint)c + 4);
         std.fv* head = *(std.fv**)values;
-        std.fv* node = cmi(values, key);
+        std.fv* node = MapFind(values, key);
         if (node == head)
         {
             std.fv* parent = head;

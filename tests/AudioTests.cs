@@ -148,7 +148,7 @@ public unsafe class AudioTests
         int[] heap = (int[])values.Clone();
         fixed (int* first = heap)
         {
-            ckp(first, first + 100, 0, default(std.kc));
+            SortDescending(first, first + 100, 0, default(std.kc));
         }
         Assert.Equal(expected, heap);
     }

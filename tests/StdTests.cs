@@ -17,15 +17,15 @@ public unsafe class StdTests
 
     private static string Text(std.dd* value)
     {
-        return new string(caq((std.ga*)value), 0, *(int*)((nint)value + 16), Encoding.UTF8);
+        return new string(StringChars((std.ga*)value), 0, *(int*)((nint)value + 16), Encoding.UTF8);
     }
 
     [Fact]
     public void LongStringAssignAppendCompare()
     {
         std.dd* value = NewString(new string('a', 5000));
-        Assert.Equal(0, (int)caq((std.ga*)value) & 31);
-        StringAppend(value, (sbyte*)caq((std.ga*)NewString("bc")));
+        Assert.Equal(0, (int)StringChars((std.ga*)value) & 31);
+        StringAppend(value, (sbyte*)StringChars((std.ga*)NewString("bc")));
         Assert.Equal(new string('a', 5000) + "bc", Text(value));
         std.dd* copy = NewString("");
         StringAssignCopy(copy, value);
@@ -34,10 +34,10 @@ public unsafe class StdTests
         Assert.True(StringLess(NewString("abc"), NewString("abd")));
         Assert.True(StringLess(NewString("ab"), NewString("abc")));
         Assert.True(StringLess(NewString("z"), NewString("\u00e9")));
-        Assert.Equal(5001u, FindChar(caq((std.ga*)value), 5002u, 5000u, (sbyte)'c'));
-        Assert.Equal(uint.MaxValue, FindChar(caq((std.ga*)value), 5002u, 5002u, (sbyte)'a'));
-        Assert.Equal(uint.MaxValue, FindChar(caq((std.ga*)value), 5002u, 0u, (sbyte)'z'));
-        cat(value);
+        Assert.Equal(5001u, FindChar(StringChars((std.ga*)value), 5002u, 5000u, (sbyte)'c'));
+        Assert.Equal(uint.MaxValue, FindChar(StringChars((std.ga*)value), 5002u, 5002u, (sbyte)'a'));
+        Assert.Equal(uint.MaxValue, FindChar(StringChars((std.ga*)value), 5002u, 0u, (sbyte)'z'));
+        StringTidy(value);
         Assert.Equal(15, *(int*)((nint)value + 20));
     }
 
@@ -45,9 +45,9 @@ public unsafe class StdTests
     public void InlineBufferHoldsFifteenAndSelfAssignmentKeepsText()
     {
         std.dd* value = NewString("fifteen chars!!");
-        Assert.True(caq((std.ga*)value) == (sbyte*)value);
-        StringAppend(value, (sbyte*)caq((std.ga*)NewString("x")));
-        Assert.True(caq((std.ga*)value) != (sbyte*)value);
+        Assert.True(StringChars((std.ga*)value) == (sbyte*)value);
+        StringAppend(value, (sbyte*)StringChars((std.ga*)NewString("x")));
+        Assert.True(StringChars((std.ga*)value) != (sbyte*)value);
         Assert.Equal(31, *(int*)((nint)value + 20));
         StringAssign(value, value);
         StringAssignCopy(value, value);
@@ -64,16 +64,16 @@ public unsafe class StdTests
         std.mx* vector = (std.mx*)calloc(1u, 12u);
         for (int value = 0; value < 1100; value++)
         {
-            czj(vector, &value);
+            VectorPushBack(vector, &value);
         }
         int* first = *(int**)vector;
         Assert.Equal(1100, *(int**)((nint)vector + 4) - first);
         Assert.Equal(1599, *(int**)((nint)vector + 8) - first);
         Assert.Equal(0, (int)first & 31);
         Assert.Equal(Enumerable.Range(0, 1100), Enumerable.Range(0, 1100).Select(index => first[index]));
-        czi(vector);
+        VectorDestroy(vector);
         Assert.Equal(0, *(int*)vector);
-        Assert.True(czu(null, 0u) == null);
+        Assert.True(AllocateInts(null, 0u) == null);
         Assert.Equal(0, (int)AllocateWideChars(null, 2048u) & 31);
         Assert.True(AllocateChars(null, 0u) == null);
     }
