@@ -370,7 +370,7 @@ internal partial class Module1
 
     internal static unsafe void Destroy(CFileManager* c)
     {
-        dwn((ATL.cu*)c);
+        Destroy((ATL.cu*)c);
     }
 
     /// <summary>
@@ -680,10 +680,10 @@ internal partial class Module1
 
     /// <summary>
     /// A null or empty string clears the existing target, if there is one, and returns true without
-    /// calling caz. Otherwise caz runs before the target at offset 4 is read.
+    /// calling AllocCefString. Otherwise AllocCefString runs before the target at offset 4 is read.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cvc(fk* c, sbyte* str)
+    internal static unsafe bool SetCefString(fk* c, sbyte* str)
     {
         uint length = 0u;
         if (str != null)
@@ -702,7 +702,7 @@ internal partial class Module1
             }
             return true;
         }
-        caz(c);
+        AllocCefString(c);
         _cef_string_utf16_t* target = *(_cef_string_utf16_t**)((nint)c + 4);
         return cef_string_ascii_to_utf16(str, length, target) != 0;
     }
@@ -865,7 +865,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void Close(MyETHttpServer* c)
     {
-        HttpRemoveUrl(*(int*)c, dve((ATL.ft*)((nint)c + 12)));
+        HttpRemoveUrl(*(int*)c, GetString((ATL.ft*)((nint)c + 12)));
         int requestQueue = *(int*)c;
         if (requestQueue != 0)
         {

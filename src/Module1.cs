@@ -68,7 +68,7 @@ internal partial class Module1 {
             }
             return true;
         }
-        caz(self);
+        AllocCefString(self);
         return ConvertToCefString(str, *(_cef_string_utf16_t**)((nint)self + 4));
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -80,7 +80,7 @@ internal partial class Module1 {
             }
             return true;
         }
-        caz(self);
+        AllocCefString(self);
         return ConvertToCefString(str, *(_cef_string_utf16_t**)((nint)self + 4));
     }
     /// <summary>
@@ -205,7 +205,7 @@ internal partial class Module1 {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool AtomicDecrement(int* ptr) {
-        return dwr(ptr, -1) != 0;
+        return AtomicIncrement(ptr, -1) != 0;
     }
     /// <summary>
     /// Offsets follow the 32-bit layout of _cef_browser_settings_t, with 12 bytes per CEF string
@@ -224,15 +224,15 @@ internal partial class Module1 {
     internal static unsafe void OnContextInitialized(CefBrowserProcessHandler* self) {
     }
     internal static unsafe void OnBeforeChildProcessLaunch(CefBrowserProcessHandler* self, fa* command_line) {
-        cdg(command_line);
+        Destroy(command_line);
     }
     internal static unsafe void OnRenderProcessThreadCreated(CefBrowserProcessHandler* self, ey* extra_info) {
-        cdd(extra_info);
+        Destroy(extra_info);
     }
     internal static unsafe void OnScheduleMessagePumpWork(CefBrowserProcessHandler* self, long delay_ms) {
     }
     internal static unsafe void OnBeforeCommandLineProcessing(CefApp* self, fk* process_type, fa* command_line) {
-        cdg(command_line);
+        Destroy(command_line);
     }
     internal static unsafe void OnRegisterCustomSchemes(CefApp* self, CefSchemeRegistrar* registrar) {
     }
@@ -241,15 +241,15 @@ internal partial class Module1 {
     /// the same offset.
     /// </summary>
     internal static unsafe void AddRef(SimpleApp* self) {
-        dwr((int*)((nint)self - 8), 1);
+        AtomicIncrement((int*)((nint)self - 8), 1);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool Release(SimpleApp* self) {
-        return cbt((CefRefCount*)((nint)self - 8));
+        return Release((CefRefCount*)((nint)self - 8));
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool HasOneRef(SimpleApp* self) {
-        return cbu((CefRefCount*)((nint)self - 8));
+        return HasOneRef((CefRefCount*)((nint)self - 8));
     }
     internal static unsafe void Destroy(CefApp* self) {
     }
@@ -275,7 +275,7 @@ internal partial class Module1 {
                 delete((void*)handler, 60u);
             }
         }
-        cda((et*)((nint)self + 8), (CefClient*)constructed);
+        Assign((et*)((nint)self + 8), (CefClient*)constructed);
     }
     internal static unsafe CefCommandLine* GetCefCommandLine(fa* self) {
         return *(CefCommandLine**)self;
@@ -283,38 +283,38 @@ internal partial class Module1 {
     internal static unsafe void delete(void* pointer, void* place, f.__clr_placement_new_t tag) {
     }
     internal static unsafe void OnAfterCreated(CefLifeSpanHandler* self, eu* browser) {
-        byv(browser);
+        Destroy(browser);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool DoClose(CefLifeSpanHandler* self, eu* browser) {
-        byv(browser);
+        Destroy(browser);
         return false;
     }
     internal static unsafe void OnBeforeClose(CefLifeSpanHandler* self, eu* browser) {
-        byv(browser);
+        Destroy(browser);
     }
     internal static unsafe void OnLoadingStateChange(CefLoadHandler* self, eu* browser, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isLoading, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool canGoBack, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool canGoForward) {
-        byv(browser);
+        Destroy(browser);
     }
     internal static unsafe void OnPluginCrashed(CefRequestHandler* self, eu* browser, fk* plugin_path) {
-        byv(browser);
+        Destroy(browser);
     }
     internal static unsafe void OnRenderViewReady(CefRequestHandler* self, eu* browser) {
-        byv(browser);
+        Destroy(browser);
     }
     internal static unsafe void OnRenderProcessTerminated(CefRequestHandler* self, eu* browser, cef_termination_status_t status) {
-        byv(browser);
+        Destroy(browser);
     }
     internal static unsafe void AddRef(SimpleHandler* self) {
-        dwr((int*)((nint)self - 8), 1);
+        AtomicIncrement((int*)((nint)self - 8), 1);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool Release(SimpleHandler* self) {
-        return cbt((CefRefCount*)((nint)self - 8));
+        return Release((CefRefCount*)((nint)self - 8));
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool HasOneRef(SimpleHandler* self) {
-        return cbu((CefRefCount*)((nint)self - 8));
+        return HasOneRef((CefRefCount*)((nint)self - 8));
     }
     internal static unsafe void Destroy(CefClient* self) {
     }
@@ -563,11 +563,11 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void TrimTrailingSpace(GetScoreXML* self, ATL.cu* str) {
         int last;
-        int length = dwm((ATL.ft*)str);
+        int length = GetLength((ATL.ft*)str);
         if (length > 0) {
             last = length - 1;
-            if (dza((ATL.ft*)str, last) == ' ') {
-                dyz(str, last, 1);
+            if (GetAt((ATL.ft*)str, last) == ' ') {
+                Delete(str, last, 1);
             }
         }
     }
@@ -833,7 +833,7 @@ internal partial class Module1 {
         return (nint)MapFind((std.dq*)values, key) != *(int*)values;
     }
     internal static unsafe void DestroyJsonObject(BranchIO.JSONObject* self) {
-        eay((Poco.JSON.Object*)self);
+        Destroy((Poco.JSON.Object*)self);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsKeyAtBound(std.dq* self, std.fv* _Bound, std.dd* _Keyval) {

@@ -30,17 +30,17 @@ internal partial class Module1
         *(char**)c = chars;
     }
 
-    internal static unsafe char* dve(ATL.ft* c)
+    internal static unsafe char* GetString(ATL.ft* c)
     {
         return *(char**)c;
     }
 
-    internal static unsafe int dwm(ATL.ft* c)
+    internal static unsafe int GetLength(ATL.ft* c)
     {
         return *(int*)(*(nint*)c - 4);
     }
 
-    internal static unsafe char dza(ATL.ft* c, int iChar)
+    internal static unsafe char GetAt(ATL.ft* c, int iChar)
     {
         return (*(char**)c)[iChar];
     }
@@ -49,7 +49,7 @@ internal partial class Module1
     /// Deletes nCount characters at iIndex, moving the rest and the terminator down; returns the new
     /// length.
     /// </summary>
-    internal static unsafe int dyz(ATL.cu* c, int iIndex, int nCount)
+    internal static unsafe int Delete(ATL.cu* c, int iIndex, int nCount)
     {
         char* chars = *(char**)c;
         int length = *(int*)((nint)chars - 4) - nCount;
@@ -58,7 +58,7 @@ internal partial class Module1
         return length;
     }
 
-    internal static unsafe void dwn(ATL.cu* c)
+    internal static unsafe void Destroy(ATL.cu* c)
     {
         delete((void*)(*(nint*)c - 4));
         *(nint*)c = 0;

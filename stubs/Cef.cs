@@ -248,7 +248,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void caz(fk* c)
+    internal static unsafe void AllocCefString(fk* c)
     {
         if (*(int*)((nint)c + 4) == 0)
         {
@@ -257,19 +257,19 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int dwr(int* ptr, int delta)
+    internal static unsafe int AtomicIncrement(int* ptr, int delta)
     {
         return Interlocked.Add(ref *ptr, delta);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cbt(CefRefCount* c)
+    internal static unsafe bool Release(CefRefCount* c)
     {
         return !AtomicDecrement((int*)c);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cbu(CefRefCount* c)
+    internal static unsafe bool HasOneRef(CefRefCount* c)
     {
         return Volatile.Read(ref *(int*)c) == 1;
     }
@@ -278,30 +278,30 @@ internal partial class Module1
     {
         if (p != null)
         {
-            cbt((CefRefCount*)((nint)p - 8));
+            Release((CefRefCount*)((nint)p - 8));
         }
     }
 
-    internal static unsafe void byv(eu* c)
+    internal static unsafe void Destroy(eu* c)
     {
         ReleaseRef(*(void**)c);
     }
 
-    internal static unsafe void cdd(ey* c)
+    internal static unsafe void Destroy(ey* c)
     {
         ReleaseRef(*(void**)c);
     }
 
-    internal static unsafe void cdg(fa* c)
+    internal static unsafe void Destroy(fa* c)
     {
         ReleaseRef(*(void**)c);
     }
 
-    internal static unsafe et* cda(et* c, CefClient* p)
+    internal static unsafe et* Assign(et* c, CefClient* p)
     {
         if (p != null)
         {
-            dwr((int*)((nint)p - 8), 1);
+            AtomicIncrement((int*)((nint)p - 8), 1);
         }
         void* old = *(void**)c;
         *(CefClient**)c = p;
@@ -321,7 +321,7 @@ internal partial class Module1
 
     internal static unsafe eu BrowserRef(CefBrowser* browser)
     {
-        dwr((int*)((nint)browser - 8), 1);
+        AtomicIncrement((int*)((nint)browser - 8), 1);
         eu result;
         *(CefBrowser**)&result = browser;
         return result;
@@ -337,7 +337,7 @@ internal partial class Module1
         CefBrowser* browser = (CefBrowser*)NewRefCounted(4u);
         CefBrowserHost* host = (CefBrowserHost*)NewRefCounted(12u);
         *(CefBrowserHost**)browser = host;
-        dwr((int*)((nint)client - 8), 1);
+        AtomicIncrement((int*)((nint)client - 8), 1);
         *(CefClient**)host = client;
         *(CefBrowser**)((nint)host + 4) = browser;
         eu created = BrowserRef(browser);

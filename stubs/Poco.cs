@@ -58,7 +58,7 @@ internal partial class Module1
         StringAssignCopy((std.dd*)((nint)node + 40), value);
     }
 
-    internal static unsafe void eay(Poco.JSON.Object* c)
+    internal static unsafe void Destroy(Poco.JSON.Object* c)
     {
         MapDestroy((std.dq*)((nint)c + 4));
     }

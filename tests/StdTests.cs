@@ -121,8 +121,8 @@ public unsafe class StdTests
 
         fixed (byte* ascii = Encoding.ASCII.GetBytes("en-US\0"))
         {
-            Assert.True(cvc(text, null));
-            Assert.True(cvc(text, (sbyte*)ascii));
+            Assert.True(SetCefString(text, (sbyte*)null));
+            Assert.True(SetCefString(text, (sbyte*)ascii));
         }
         Assert.Equal("en-US", new string(*(char**)*(_cef_string_utf16_t**)((nint)text + 4)));
 
@@ -154,8 +154,8 @@ public unsafe class StdTests
         {
             InitCString(score, pair[0]);
             TrimTrailingSpace(null, score);
-            Assert.Equal(pair[1], new string(dve((ATL.ft*)score)));
-            dwn(score);
+            Assert.Equal(pair[1], new string(GetString((ATL.ft*)score)));
+            Destroy(score);
         }
     }
 }
