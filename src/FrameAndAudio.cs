@@ -370,7 +370,7 @@ internal partial class Module1
 
     internal static unsafe void Destroy(CFileManager* c)
     {
-        Destroy((ATL.cu*)c);
+        Destroy((ATL.CString*)c);
     }
 
     /// <summary>
@@ -517,7 +517,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe int cth(CFrameWndEx* c, CMFCToolBarButton* A_0, ATL.cu* A_1)
+    internal static unsafe int cth(CFrameWndEx* c, CMFCToolBarButton* A_0, ATL.CString* A_1)
     {
         return 0;
     }
@@ -865,7 +865,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void Close(MyETHttpServer* c)
     {
-        HttpRemoveUrl(*(int*)c, GetString((ATL.ft*)((nint)c + 12)));
+        HttpRemoveUrl(*(int*)c, GetString((ATL.CSimpleString*)((nint)c + 12)));
         int requestQueue = *(int*)c;
         if (requestQueue != 0)
         {

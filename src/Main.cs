@@ -66,8 +66,8 @@ internal partial class Module1
         MyETHttpServer* server = stackalloc MyETHttpServer[1];
         string url = ConfigurationManager.AppSettings["ServerUrl"];
         HttpCreateHttpHandle((int*)server, 0u);
-        InitCString((ATL.cu*)((nint)server + 12), url);
-        HttpAddUrl(*(int*)server, GetString((ATL.ft*)((nint)server + 12)), null);
+        InitCString((ATL.CString*)((nint)server + 12), url);
+        HttpAddUrl(*(int*)server, GetString((ATL.CSimpleString*)((nint)server + 12)), null);
         *(int*)((nint)server + 20) = CreateThread(null, 0u, &ServerThreadProc, server, 0u, null);
         Console.WriteLine("server {0}", url);
 

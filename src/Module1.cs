@@ -5,15 +5,15 @@ internal partial class Module1 {
         return true;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool ConvertToCefString(std.dd* str, _cef_string_utf16_t* s) {
+    internal static unsafe bool ConvertToCefString(std.@string* str, _cef_string_utf16_t* s) {
         // The size at +16 is a byte count for this 8-bit string.
         uint length = (uint)(*(int*)((nint)str + 16));
-        return cef_string_utf8_to_utf16(StringChars((std.ga*)str), length, s) != 0;
+        return cef_string_utf8_to_utf16(StringChars((std.string_val*)str), length, s) != 0;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool ConvertToCefString(std.df* str, _cef_string_utf16_t* s) {
+    internal static unsafe bool ConvertToCefString(std.wstring* str, _cef_string_utf16_t* s) {
         uint length = (uint)(*(int*)((nint)str + 16));
-        return cef_string_utf16_set(StringChars((std.fz*)str), length, s, 1) != 0;
+        return cef_string_utf16_set(StringChars((std.wstring_val*)str), length, s, 1) != 0;
     }
     internal static unsafe CRuntimeClass* GetThisClass() {
         return GetWebViewClass();
@@ -35,7 +35,7 @@ internal partial class Module1 {
     internal static unsafe CefFrame* GetFrame(dm* self) {
         return *(CefFrame**)self;
     }
-    internal static unsafe std.dd* StringAssign(std.dd* self, sbyte* _Ptr) {
+    internal static unsafe std.@string* StringAssign(std.@string* self, sbyte* _Ptr) {
         sbyte* end = _Ptr;
         if (*_Ptr != 0) {
             do {
@@ -45,7 +45,7 @@ internal partial class Module1 {
         int length = (int)((nint)end - (nint)_Ptr);
         return StringAssign(self, _Ptr, (uint)length);
     }
-    internal static unsafe std.dd* StringAssign(std.dd* self, std.dd* _Right) {
+    internal static unsafe std.@string* StringAssign(std.@string* self, std.@string* _Right) {
         // Self-assignment must return early, because StringTidy clears self before
         // StringTakeContents copies from _Right.
         if ((nint)self == (nint)_Right) {
@@ -60,7 +60,7 @@ internal partial class Module1 {
     internal static unsafe void DestroyStorage(std.fy* self) {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool SetCefString(fk* self, std.df* str) {
+    internal static unsafe bool SetCefString(fk* self, std.wstring* str) {
         if (*(int*)((nint)str + 16) == 0) {
             _cef_string_utf16_t* value = *(_cef_string_utf16_t**)((nint)self + 4);
             if (value != null) {
@@ -72,7 +72,7 @@ internal partial class Module1 {
         return ConvertToCefString(str, *(_cef_string_utf16_t**)((nint)self + 4));
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool SetCefString(fk* self, std.dd* str) {
+    internal static unsafe bool SetCefString(fk* self, std.@string* str) {
         if (*(int*)((nint)str + 16) == 0) {
             _cef_string_utf16_t* value = *(_cef_string_utf16_t**)((nint)self + 4);
             if (value != null) {
@@ -98,15 +98,15 @@ internal partial class Module1 {
             *(sbyte*)((nint)self + 8) = 0;
         }
     }
-    internal static unsafe void DestroyBuffer(std.fz._Bxty* self) {
+    internal static unsafe void DestroyBuffer(std.wstring_val._Bxty* self) {
     }
-    internal static unsafe void DestroyBuffer(std.ga._Bxty* self) {
+    internal static unsafe void DestroyBuffer(std.string_val._Bxty* self) {
     }
     /// <summary>
     /// Size at +16 is 0 and capacity at +20 is 15, the 16-byte inline buffer less the terminator.
     /// The wide variant uses 7 for the same 16 bytes.
     /// </summary>
-    internal static unsafe void StringInitEmpty(std.dd* self) {
+    internal static unsafe void StringInitEmpty(std.@string* self) {
         *(int*)((nint)self + 16) = 0;
         *(int*)((nint)self + 20) = 15;
         *(sbyte*)self = 0;
@@ -125,10 +125,10 @@ internal partial class Module1 {
             } while (*(sbyte*)((nint)_Rootnode + 13) == 0);
         }
     }
-    internal static unsafe uint MaxSize(std.df* self) {
+    internal static unsafe uint MaxSize(std.wstring* self) {
         return 2147483646u;
     }
-    internal static unsafe uint MaxSize(std.dd* self) {
+    internal static unsafe uint MaxSize(std.@string* self) {
         return 2147483647u;
     }
     /// <summary>
@@ -340,7 +340,7 @@ internal partial class Module1 {
     internal static unsafe CefRequest* GetRequest(ev* self) {
         return *(CefRequest**)self;
     }
-    internal static unsafe void StringInitEmpty(std.df* self) {
+    internal static unsafe void StringInitEmpty(std.wstring* self) {
         *(int*)((nint)self + 16) = 0;
         *(int*)((nint)self + 20) = 7;
         *(short*)self = 0;
@@ -561,12 +561,12 @@ internal partial class Module1 {
     /// <summary>
     /// Only one trailing space is removed; an empty string is left as it is.
     /// </summary>
-    internal static unsafe void TrimTrailingSpace(GetScoreXML* self, ATL.cu* str) {
+    internal static unsafe void TrimTrailingSpace(GetScoreXML* self, ATL.CString* str) {
         int last;
-        int length = GetLength((ATL.ft*)str);
+        int length = GetLength((ATL.CSimpleString*)str);
         if (length > 0) {
             last = length - 1;
-            if (GetAt((ATL.ft*)str, last) == ' ') {
+            if (GetAt((ATL.CSimpleString*)str, last) == ' ') {
                 Delete(str, last, 1);
             }
         }
@@ -827,7 +827,7 @@ internal partial class Module1 {
         VectorTidy((std.fs*)member);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool HasKey(Poco.JSON.Object* self, std.dd* key) {
+    internal static unsafe bool HasKey(Poco.JSON.Object* self, std.@string* key) {
         Poco.JSON.Object* values = (Poco.JSON.Object*)((nint)self + 4);
         // A lookup miss returns the head node, whose address is stored first in the map.
         return (nint)MapFind((std.dq*)values, key) != *(int*)values;
@@ -836,10 +836,10 @@ internal partial class Module1 {
         Destroy((Poco.JSON.Object*)self);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsKeyAtBound(std.dq* self, std.fv* _Bound, std.dd* _Keyval) {
+    internal static unsafe bool IsKeyAtBound(std.dq* self, std.fv* _Bound, std.@string* _Keyval) {
         // The bound is a lower bound, so a non-sentinel node whose key is not greater than _Keyval
         // is an exact match.
-        return *(sbyte*)((nint)_Bound + 13) == 0 && !StringLess(_Keyval, (std.dd*)((nint)_Bound + 16));
+        return *(sbyte*)((nint)_Bound + 13) == 0 && !StringLess(_Keyval, (std.@string*)((nint)_Bound + 16));
     }
     /// <summary>
     /// Examples: _Mode 1 gives 2, _Mode 2 gives 4, _Mode 3 gives 0, and _Mode 12 gives 4 | 2 | 8 |
@@ -864,11 +864,11 @@ internal partial class Module1 {
         return flags;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool StringLess(std.dd* _Left, std.dd* _Right) {
+    internal static unsafe bool StringLess(std.@string* _Left, std.@string* _Right) {
         uint leftSize;
         uint rightSize = (uint)(*(int*)((nint)_Right + 16));
         leftSize = (uint)(*(int*)((nint)_Left + 16));
-        return CompareChars(StringChars((std.ga*)_Left), leftSize, StringChars((std.ga*)_Right), rightSize) < 0;
+        return CompareChars(StringChars((std.string_val*)_Left), leftSize, StringChars((std.string_val*)_Right), rightSize) < 0;
     }
     internal static unsafe MicrophoneController* InitMicrophoneController(MicrophoneController* self) {
         *(int*)self = -1;
@@ -917,7 +917,7 @@ internal partial class Module1 {
     internal static unsafe CefValue* GetValue(kw* self) {
         return *(CefValue**)self;
     }
-    internal static unsafe std.dd* StringAppend(std.dd* self, sbyte* _Ptr) {
+    internal static unsafe std.@string* StringAppend(std.@string* self, sbyte* _Ptr) {
         sbyte* end = _Ptr;
         if (*_Ptr != 0) {
             do {
@@ -927,12 +927,12 @@ internal partial class Module1 {
         int length = (int)((nint)end - (nint)_Ptr);
         return StringAppend(self, _Ptr, (uint)length);
     }
-    internal static unsafe std.dd* StringAssignCopy(std.dd* self, std.dd* _Right) {
+    internal static unsafe std.@string* StringAssignCopy(std.@string* self, std.@string* _Right) {
         if ((nint)self == (nint)_Right) {
             return self;
         }
         uint length = (uint)(*(int*)((nint)_Right + 16));
-        StringAssign(self, StringChars((std.ga*)_Right), length);
+        StringAssign(self, StringChars((std.string_val*)_Right), length);
         return self;
     }
     /// <summary>
@@ -951,10 +951,10 @@ internal partial class Module1 {
         return uint.MaxValue;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool StringEquals(std.dd* self, std.dd* _Right) {
+    internal static unsafe bool StringEquals(std.@string* self, std.@string* _Right) {
         uint selfSize;
         uint rightSize = (uint)(*(int*)((nint)_Right + 16));
         selfSize = (uint)(*(int*)((nint)self + 16));
-        return CharsEqual(StringChars((std.ga*)self), selfSize, StringChars((std.ga*)_Right), rightSize);
+        return CharsEqual(StringChars((std.string_val*)self), selfSize, StringChars((std.string_val*)_Right), rightSize);
     }
 }

@@ -4,17 +4,17 @@ using System.Runtime.InteropServices;
 namespace std
 {
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct dd
+    internal struct @string
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct df
+    internal struct wstring
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct ga
+    internal struct string_val
     {
         [StructLayout(LayoutKind.Sequential, Size = 16)]
         internal struct _Bxty
@@ -23,7 +23,7 @@ namespace std
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct fz
+    internal struct wstring_val
     {
         [StructLayout(LayoutKind.Sequential, Size = 16)]
         internal struct _Bxty
@@ -119,7 +119,7 @@ internal partial class Module1
         delete(memory, byteCount);
     }
 
-    internal static unsafe sbyte* StringChars(std.ga* c)
+    internal static unsafe sbyte* StringChars(std.string_val* c)
     {
         // Capacities above 15 no longer fit the 16-byte buffer, which then holds a heap pointer.
         if (*(uint*)((nint)c + 20) > 15u)
@@ -129,7 +129,7 @@ internal partial class Module1
         return (sbyte*)c;
     }
 
-    internal static unsafe char* StringChars(std.fz* c)
+    internal static unsafe char* StringChars(std.wstring_val* c)
     {
         if (*(uint*)((nint)c + 20) > 7u)
         {
@@ -138,12 +138,12 @@ internal partial class Module1
         return (char*)c;
     }
 
-    internal static unsafe std.dd* StringAssign(std.dd* c, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.@string* StringAssign(std.@string* c, sbyte* _Ptr, uint _Count)
     {
         return StringWriteAt(c, 0u, _Ptr, _Count);
     }
 
-    internal static unsafe std.dd* StringAppend(std.dd* c, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.@string* StringAppend(std.@string* c, sbyte* _Ptr, uint _Count)
     {
         return StringWriteAt(c, *(uint*)((nint)c + 16), _Ptr, _Count);
     }
@@ -153,11 +153,11 @@ internal partial class Module1
     /// buffer grows the capacity by half, or to the new size rounded up to 15 mod 16 if that is more;
     /// _Ptr may point into the old buffer, which is freed only after the copy.
     /// </summary>
-    internal static unsafe std.dd* StringWriteAt(std.dd* c, uint keep, sbyte* _Ptr, uint _Count)
+    internal static unsafe std.@string* StringWriteAt(std.@string* c, uint keep, sbyte* _Ptr, uint _Count)
     {
         uint size = keep + _Count;
         uint capacity = *(uint*)((nint)c + 20);
-        sbyte* old = StringChars((std.ga*)c);
+        sbyte* old = StringChars((std.string_val*)c);
         sbyte* chars = old;
         if (size > capacity)
         {
@@ -178,7 +178,7 @@ internal partial class Module1
         return c;
     }
 
-    internal static unsafe void StringTidy(std.dd* c)
+    internal static unsafe void StringTidy(std.@string* c)
     {
         uint capacity = *(uint*)((nint)c + 20);
         if (capacity > 15u)
@@ -188,7 +188,7 @@ internal partial class Module1
         StringInitEmpty(c);
     }
 
-    internal static unsafe void StringTakeContents(std.dd* c, std.dd* _Right)
+    internal static unsafe void StringTakeContents(std.@string* c, std.@string* _Right)
     {
         memmove(c, _Right, 24u);
         StringInitEmpty(_Right);
@@ -250,14 +250,14 @@ internal partial class Module1
         return placed;
     }
 
-    internal static unsafe std.fv* MapFind(std.dq* c, std.dd* _Keyval)
+    internal static unsafe std.fv* MapFind(std.dq* c, std.@string* _Keyval)
     {
         std.fv* head = *(std.fv**)c;
         std.fv* bound = head;
         std.fv* node = *(std.fv**)((nint)head + 4);
         while (*(sbyte*)((nint)node + 13) == 0)
         {
-            if (StringLess((std.dd*)((nint)node + 16), _Keyval))
+            if (StringLess((std.@string*)((nint)node + 16), _Keyval))
             {
                 node = *(std.fv**)((nint)node + 8);
             }
@@ -272,8 +272,8 @@ internal partial class Module1
 
     internal static unsafe void TreeFreeNode(std.gd* _Al, std.fv* _Pnode)
     {
-        StringTidy((std.dd*)((nint)_Pnode + 16));
-        StringTidy((std.dd*)((nint)_Pnode + 40));
+        StringTidy((std.@string*)((nint)_Pnode + 16));
+        StringTidy((std.@string*)((nint)_Pnode + 40));
         delete(_Pnode, 64u);
     }
 
@@ -288,7 +288,7 @@ internal partial class Module1
     {
         for (nint element = *(nint*)c; element != *(nint*)((nint)c + 4); element += 24)
         {
-            StringTidy((std.dd*)element);
+            StringTidy((std.@string*)element);
         }
     }
 

@@ -5,19 +5,19 @@ using System.Runtime.InteropServices;
 namespace ATL
 {
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct cu
+    internal struct CString
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ft
+    internal struct CSimpleString
     {
     }
 }
 
 internal partial class Module1
 {
-    internal static unsafe void InitCString(ATL.cu* c, string value)
+    internal static unsafe void InitCString(ATL.CString* c, string value)
     {
         int* block = (int*)@new((uint)(4 + (value.Length + 1) * 2));
         *block = value.Length;
@@ -30,17 +30,17 @@ internal partial class Module1
         *(char**)c = chars;
     }
 
-    internal static unsafe char* GetString(ATL.ft* c)
+    internal static unsafe char* GetString(ATL.CSimpleString* c)
     {
         return *(char**)c;
     }
 
-    internal static unsafe int GetLength(ATL.ft* c)
+    internal static unsafe int GetLength(ATL.CSimpleString* c)
     {
         return *(int*)(*(nint*)c - 4);
     }
 
-    internal static unsafe char GetAt(ATL.ft* c, int iChar)
+    internal static unsafe char GetAt(ATL.CSimpleString* c, int iChar)
     {
         return (*(char**)c)[iChar];
     }
@@ -49,7 +49,7 @@ internal partial class Module1
     /// Deletes nCount characters at iIndex, moving the rest and the terminator down; returns the new
     /// length.
     /// </summary>
-    internal static unsafe int Delete(ATL.cu* c, int iIndex, int nCount)
+    internal static unsafe int Delete(ATL.CString* c, int iIndex, int nCount)
     {
         char* chars = *(char**)c;
         int length = *(int*)((nint)chars - 4) - nCount;
@@ -58,7 +58,7 @@ internal partial class Module1
         return length;
     }
 
-    internal static unsafe void Destroy(ATL.cu* c)
+    internal static unsafe void Destroy(ATL.CString* c)
     {
         delete((void*)(*(nint*)c - 4));
         *(nint*)c = 0;

@@ -31,7 +31,7 @@ internal partial class Module1
     /// Sets the key's value, adding a node in key order where the key is new; the tree is not
     /// rebalanced.
     /// </summary>
-    internal static unsafe void SetJsonValue(Poco.JSON.Object* c, std.dd* key, std.dd* value)
+    internal static unsafe void SetJsonValue(Poco.JSON.Object* c, std.@string* key, std.@string* value)
     {
         std.dq* values = (std.dq*)((nint)c + 4);
         std.fv* head = *(std.fv**)values;
@@ -43,19 +43,19 @@ internal partial class Module1
             while (*(sbyte*)((nint)(*link) + 13) == 0)
             {
                 parent = *link;
-                link = StringLess(key, (std.dd*)((nint)parent + 16)) ? (std.fv**)parent : (std.fv**)((nint)parent + 8);
+                link = StringLess(key, (std.@string*)((nint)parent + 16)) ? (std.fv**)parent : (std.fv**)((nint)parent + 8);
             }
             node = (std.fv*)calloc(1u, 64u);
             *(std.fv**)node = head;
             *(std.fv**)((nint)node + 4) = parent;
             *(std.fv**)((nint)node + 8) = head;
-            StringInitEmpty((std.dd*)((nint)node + 16));
-            StringAssignCopy((std.dd*)((nint)node + 16), key);
-            StringInitEmpty((std.dd*)((nint)node + 40));
+            StringInitEmpty((std.@string*)((nint)node + 16));
+            StringAssignCopy((std.@string*)((nint)node + 16), key);
+            StringInitEmpty((std.@string*)((nint)node + 40));
             *link = node;
             *(int*)((nint)values + 4) += 1;
         }
-        StringAssignCopy((std.dd*)((nint)node + 40), value);
+        StringAssignCopy((std.@string*)((nint)node + 40), value);
     }
 
     internal static unsafe void Destroy(Poco.JSON.Object* c)

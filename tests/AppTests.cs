@@ -106,8 +106,8 @@ public unsafe class AppTests
         MyETHttpServer* server = stackalloc MyETHttpServer[1];
         string url = "http://127.0.0.1:18765/";
         HttpCreateHttpHandle((int*)server, 0u);
-        InitCString((ATL.cu*)((nint)server + 12), url);
-        HttpAddUrl(*(int*)server, GetString((ATL.ft*)((nint)server + 12)), null);
+        InitCString((ATL.CString*)((nint)server + 12), url);
+        HttpAddUrl(*(int*)server, GetString((ATL.CSimpleString*)((nint)server + 12)), null);
         *(int*)((nint)server + 20) = CreateThread(null, 0u, &ServerThreadProc, server, 0u, null);
         WebException error = Assert.Throws<WebException>(() => WebRequest.Create(url + "page").GetResponse());
         Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)error.Response).StatusCode);

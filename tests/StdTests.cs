@@ -5,9 +5,9 @@ using static Module1;
 
 public unsafe class StdTests
 {
-    private static std.dd* NewString(string text)
+    private static std.@string* NewString(string text)
     {
-        std.dd* value = (std.dd*)calloc(1u, 24u);
+        std.@string* value = (std.@string*)calloc(1u, 24u);
         StringInitEmpty(value);
         fixed (byte* bytes = Encoding.UTF8.GetBytes(text + "\0"))
         {
@@ -15,28 +15,28 @@ public unsafe class StdTests
         }
     }
 
-    private static string Text(std.dd* value)
+    private static string Text(std.@string* value)
     {
-        return new string(StringChars((std.ga*)value), 0, *(int*)((nint)value + 16), Encoding.UTF8);
+        return new string(StringChars((std.string_val*)value), 0, *(int*)((nint)value + 16), Encoding.UTF8);
     }
 
     [Fact]
     public void LongStringAssignAppendCompare()
     {
-        std.dd* value = NewString(new string('a', 5000));
-        Assert.Equal(0, (int)StringChars((std.ga*)value) & 31);
-        StringAppend(value, (sbyte*)StringChars((std.ga*)NewString("bc")));
+        std.@string* value = NewString(new string('a', 5000));
+        Assert.Equal(0, (int)StringChars((std.string_val*)value) & 31);
+        StringAppend(value, (sbyte*)StringChars((std.string_val*)NewString("bc")));
         Assert.Equal(new string('a', 5000) + "bc", Text(value));
-        std.dd* copy = NewString("");
+        std.@string* copy = NewString("");
         StringAssignCopy(copy, value);
         Assert.True(StringEquals(copy, value));
         Assert.False(StringEquals(copy, NewString("abc")));
         Assert.True(StringLess(NewString("abc"), NewString("abd")));
         Assert.True(StringLess(NewString("ab"), NewString("abc")));
         Assert.True(StringLess(NewString("z"), NewString("\u00e9")));
-        Assert.Equal(5001u, FindChar(StringChars((std.ga*)value), 5002u, 5000u, (sbyte)'c'));
-        Assert.Equal(uint.MaxValue, FindChar(StringChars((std.ga*)value), 5002u, 5002u, (sbyte)'a'));
-        Assert.Equal(uint.MaxValue, FindChar(StringChars((std.ga*)value), 5002u, 0u, (sbyte)'z'));
+        Assert.Equal(5001u, FindChar(StringChars((std.string_val*)value), 5002u, 5000u, (sbyte)'c'));
+        Assert.Equal(uint.MaxValue, FindChar(StringChars((std.string_val*)value), 5002u, 5002u, (sbyte)'a'));
+        Assert.Equal(uint.MaxValue, FindChar(StringChars((std.string_val*)value), 5002u, 0u, (sbyte)'z'));
         StringTidy(value);
         Assert.Equal(15, *(int*)((nint)value + 20));
     }
@@ -44,15 +44,15 @@ public unsafe class StdTests
     [Fact]
     public void InlineBufferHoldsFifteenAndSelfAssignmentKeepsText()
     {
-        std.dd* value = NewString("fifteen chars!!");
-        Assert.True(StringChars((std.ga*)value) == (sbyte*)value);
-        StringAppend(value, (sbyte*)StringChars((std.ga*)NewString("x")));
-        Assert.True(StringChars((std.ga*)value) != (sbyte*)value);
+        std.@string* value = NewString("fifteen chars!!");
+        Assert.True(StringChars((std.string_val*)value) == (sbyte*)value);
+        StringAppend(value, (sbyte*)StringChars((std.string_val*)NewString("x")));
+        Assert.True(StringChars((std.string_val*)value) != (sbyte*)value);
         Assert.Equal(31, *(int*)((nint)value + 20));
         StringAssign(value, value);
         StringAssignCopy(value, value);
         Assert.Equal("fifteen chars!!x", Text(value));
-        std.dd* moved = NewString("");
+        std.@string* moved = NewString("");
         StringAssign(moved, value);
         Assert.Equal("fifteen chars!!x", Text(moved));
         Assert.Equal("", Text(value));
@@ -105,7 +105,7 @@ public unsafe class StdTests
         _cef_string_utf16_t* cef = (_cef_string_utf16_t*)calloc(1u, 12u);
         Assert.True(ConvertToCefString(NewString("h\u00e9llo w\u00f6rld"), cef));
         Assert.Equal("h\u00e9llo w\u00f6rld", new string(*(char**)cef, 0, *(int*)((nint)cef + 4)));
-        std.dd* invalid = NewString("ab");
+        std.@string* invalid = NewString("ab");
         *(byte*)invalid = 0xC3;
         Assert.False(ConvertToCefString(invalid, cef));
 
@@ -149,12 +149,12 @@ public unsafe class StdTests
     [Fact]
     public void ScoreTextLosesOneTrailingSpace()
     {
-        ATL.cu* score = (ATL.cu*)calloc(1u, 4u);
+        ATL.CString* score = (ATL.CString*)calloc(1u, 4u);
         foreach (string[] pair in new[] { new[] { "ok  ", "ok " }, new[] { "ok", "ok" }, new[] { "", "" } })
         {
             InitCString(score, pair[0]);
             TrimTrailingSpace(null, score);
-            Assert.Equal(pair[1], new string(GetString((ATL.ft*)score)));
+            Assert.Equal(pair[1], new string(GetString((ATL.CSimpleString*)score)));
             Destroy(score);
         }
     }
